@@ -1,0 +1,52 @@
+// Stand-in for XNA 3.1: Microsoft.Xna.Framework.Storage.StorageContainer. A container is a real
+// folder; the game reads and writes its files there itself. TitleLocation is the game's output folder.
+using System;
+using System.IO;
+
+namespace Microsoft.Xna.Framework.Storage
+{
+    public sealed class StorageContainer : IDisposable
+    {
+        readonly StorageDevice device;
+        readonly string titleName;
+        readonly string path;
+        bool isDisposed;
+
+        internal StorageContainer(StorageDevice device, string titleName, string path)
+        {
+            this.device = device;
+            this.titleName = titleName;
+            this.path = path;
+        }
+
+        public static string TitleLocation
+        {
+            get { return System.IO.Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory); }
+        }
+
+        public string Path
+        {
+            get { return path; }
+        }
+
+        public string TitleName
+        {
+            get { return titleName; }
+        }
+
+        public StorageDevice StorageDevice
+        {
+            get { return device; }
+        }
+
+        public bool IsDisposed
+        {
+            get { return isDisposed; }
+        }
+
+        public void Dispose()
+        {
+            isDisposed = true;
+        }
+    }
+}

@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Net;
 using BlockBUSTER.Game;
 using BlockBUSTER.Graphics;
-using BlockBUSTER.Network;
 using BlockBUSTER.Helpers;
 using BlockBUSTER.Sounds;
 using BlockBUSTER.Shaders;
@@ -161,7 +160,8 @@ namespace BlockBUSTER
             WaitingForFindNetGame,
             WaitingForJoinNetGame,
             FailedJoinNetGame,
-            InGame
+            InGame,
+            LevelChange
         }
 
         enum GameMode
@@ -1613,7 +1613,7 @@ namespace BlockBUSTER
 
                 }
 
-                if (InputManager._1stController == PlayerIndex.One && Program.myGame.bShowIntro == false)
+                if (InputManager._1stController == 0 && Program.myGame.bShowIntro == false)
                 {
                     TextureFont.WriteText(
                         XToRes800(300), YToRes600(300), "Controller input lost!",

@@ -340,7 +340,7 @@ namespace BlockBUSTER.Game
             {
                 // Only a single-player game or the network host may serve. Clients leave the serve
                 // to the host.
-                if ((Program.myGame.NetType == NetworkType.Single) || (Program.myGame.netsession != null && Program.myGame.netsession.IsHost))
+                if ((Program.myGame.NetType == Menu.NetworkSelectionItems.None) || (Program.myGame.netsession != null && Program.myGame.netsession.IsHost))
                 {
                     if (servedelaytimer <= 0)
                     {
@@ -1701,7 +1701,7 @@ namespace BlockBUSTER.Game
                     }
                 }
             }
-            else if (Program.myGame.Pause && Program.myGame.InputManager._1stController != PlayerIndex.One && !Program.myGame.bShowIntro)
+            else if (Program.myGame.Pause && Program.myGame.InputManager._1stController != 0 && !Program.myGame.bShowIntro)
             {
                 if (BaseGame.aspectRatio < 1.4f)
                 {

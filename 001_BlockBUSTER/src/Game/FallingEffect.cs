@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BlockBUSTER;
-using BlockBUSTER.SharedHelpers.Debugging;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -7,7 +7,8 @@ using BlockBUSTER.Graphics;
 using BlockBUSTER.Sounds;
 using BlockBUSTER.Shaders;
 using BlockBUSTER.Helpers;
-using BlockBUSTER.Stats;
+using Texture = BlockBUSTER.Graphics.Texture;
+using Model = BlockBUSTER.Graphics.Model;
 
 namespace BlockBUSTER.Game
 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using BlockBUSTER;
 using BlockBUSTER.Graphics;
-using BlockBUSTER.OldMath;
 
 namespace BlockBUSTER.Game
 {
@@ -125,7 +124,7 @@ namespace BlockBUSTER.Game
                     // Non-looping at 144 ms per frame. The effect ends when the animation runs out
                     // or after 2000 ms, whichever comes first.
                     Effect.TimeToLive = 2000;Effect.FrameInterleave = 144;
-                    Program.myGame.ParticleManager.AddParticle(BlockBUSTER.Particle.ParticleTypes.BlockDebris,
+                    Program.myGame.ParticleManager.AddParticle(Particle.ParticleTypes.BlockDebris,
                         "blockparticle",Effect.Position,0.5f,partColor,255);break;
                 case EffectTypes.AnimatedMiniExplosion:Effect.TimeToLive = 2000;Effect.FrameInterleave = 144;Effect.Scale = vScale*0.5f;
                     break;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using BlockBUSTER.Helpers;
 using BlockBUSTER.Graphics;
 using BlockBUSTER.Game;
-using BlockBUSTER.Audio;
 
 namespace BlockBUSTER.Shaders
 {
@@ -20,7 +19,7 @@ namespace BlockBUSTER.Shaders
             effect = BaseGame.Content.Load<Effect>(Path.Combine(Directories.ContentDirectory, "SimpleShader"));
         }
 
-        public void RenderModel(Model someModel, Graphics.Texture texture)
+        public void RenderModel(Microsoft.Xna.Framework.Graphics.Model someModel, Graphics.Texture texture)
         {
             // This overwrites the shared world matrix with a 1/20 scale, so a model 20 units tall
             // draws 1 unit tall. Later readers of BaseGame.WorldMatrix see this value.

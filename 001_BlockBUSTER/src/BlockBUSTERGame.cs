@@ -1009,7 +1009,6 @@ namespace BlockBUSTER
             // timeToExit.
             if (ShowingExitAds == true)
             {
-                ShowExitAds(gameTime);
                 return;
             }
             if (timeToExit == true)
@@ -1391,8 +1390,7 @@ namespace BlockBUSTER
                 ShowIntro(gameTime);
             }
 
-            // Draw also calls ShowExitAds, so the advert timer is advanced from both Update and
-            // Draw.
+            // Only Draw calls ShowExitAds, so the advert timer is advanced once a frame.
             if (ShowingExitAds == true)
             {
                 ShowExitAds(gameTime);

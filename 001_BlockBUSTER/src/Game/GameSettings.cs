@@ -243,7 +243,7 @@ namespace BlockBUSTER.Game
 
             }
 
-            if (loadresult != null)
+            if (loadresult != null || Program.myGame.storagedevice != null)
             {
                 if (xmlloadedstatus == eXMLFileLoaded.choosingdevice && loadresult.IsCompleted)
                 {

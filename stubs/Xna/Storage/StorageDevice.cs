@@ -26,7 +26,7 @@ namespace Microsoft.Xna.Framework.Storage
             string root = Environment.GetEnvironmentVariable("XNA_STORAGE_ROOT");
             if (string.IsNullOrEmpty(root))
                 root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".blockbuster-storage");
-            string path = Path.Combine(root, titleName);
+            string path = Path.GetFullPath(Path.Combine(root, titleName)); // XNA container paths are always full paths
             Directory.CreateDirectory(path);
             return new StorageContainer(this, titleName, path);
         }

@@ -740,6 +740,7 @@ namespace BlockBUSTER.Game
         /// </summary>
         private void SetupBlocks()
         {
+            horrizon = 1.0f;
             switch ((int)(CurrentLevel.LevelType))
             {
                 case (int)(eLevelTypes.FixedSpacingCollate): // usefull for little layers - not for tall layers
@@ -1228,8 +1229,8 @@ namespace BlockBUSTER.Game
             int c_Pyramidcenter = CurrentLevel.NumBlocksWide / 2;
             int c_PURow = CurrentLevel.NumBlocksHigh % CurrentLevel.NumUniqueBlocks;
             int c_PURowFrequency = CurrentLevel.NumBlocksHigh / CurrentLevel.NumUniqueBlocks;
-            // The sphere lowers the static horizon to -0.5, and that value stays in place for
-            // every level set up afterwards.
+            // The sphere lowers the static horizon to -0.5 for its own level; SetupBlocks puts it
+            // back to 1.0 for the next level built.
             horrizon = -0.5f;
             // To produce a match with quadrants x, y and z need to be the same for the single layer in center
             // Production a sphere in 2d width and depth are the same with a given layer
@@ -2066,14 +2067,14 @@ namespace BlockBUSTER.Game
         }
 
         /// <summary>
-        /// Adds up the breakable block totals of levels startlevel to endlevel-1 by loading each
+        /// Adds up the breakable block totals of levels startlevel to endlevel by loading each
         /// one in turn, then reloads the current level. This resets the current level's progress
         /// and shield.
         /// </summary>
         public int GetCampaignBlockCounts(int startlevel, int endlevel)
         {
             int total = 0, tmp = arenaid;
-            for (int i = startlevel; i < endlevel; i++)
+            for (int i = startlevel; i <= endlevel; i++)
             {
                 arenaid = i;
                 InitLevel();

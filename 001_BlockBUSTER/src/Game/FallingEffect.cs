@@ -139,9 +139,10 @@ namespace BlockBUSTER.Game
 
             base.Update(gameTime);
 
-            // Effects freeze while paused, inactive or showing exit ads.
+            // Effects freeze while paused, behind a menu (except the demo), inactive or showing
+            // exit ads, as the other play components do.
             if (Program.myGame.ShowingExitAds) return;
-            if (Program.myGame.Pause) return;
+            if (Program.myGame.Pause || Program.myGame.MenuManager.ShowMenu && !Program.myGame.MenuManager.RunningDemo) return;
             if (!Program.myGame.IsActive) return;
 
             for (int i = 0; i < Effects.Count; i++)

@@ -136,9 +136,10 @@ namespace BlockBUSTER.Game
             }
 
             if (Program.myGame.bShowIntro) { return; }
-            // The camera only moves while the menu shows or during play and level changes.
+            // The camera moves while the menu shows and during play, single-player (status None)
+            // or network (InGame, LevelChange); it holds still while a network game is set up.
             if (Program.myGame.MenuManager.ShowMenu == false && 
-                Program.myGame.GameNetStatus != BlockBUSTERGame.NetStatus.InGame && 
+                Program.myGame.GameNetStatus != BlockBUSTERGame.NetStatus.None && Program.myGame.GameNetStatus != BlockBUSTERGame.NetStatus.InGame && 
                 Program.myGame.GameNetStatus != BlockBUSTERGame.NetStatus.LevelChange)
             {
                 return;

@@ -23,11 +23,10 @@ namespace Microsoft.Xna.Framework.Audio
         }
 
         public void Update() { }
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 
-    public enum AudioStopOptions { AsAuthored = 0, Immediate = 1 }
+    public enum AudioStopOptions { Immediate = 1 }
 
     public struct AudioCategory
     {
@@ -35,8 +34,6 @@ namespace Microsoft.Xna.Framework.Audio
         private readonly string name;
 
         internal AudioCategory(AudioEngine engine, string name) { this.engine = engine; this.name = name; }
-
-        public string Name { get { return name; } }
 
         /// <summary>Stand-in only (tests): the volume last set through SetVolume (1 if never set).</summary>
         public float Volume
@@ -54,7 +51,5 @@ namespace Microsoft.Xna.Framework.Audio
         }
 
         public void Stop(AudioStopOptions options) { }
-        public void Pause() { }
-        public void Resume() { }
     }
 }

@@ -21,7 +21,6 @@ namespace Microsoft.Xna.Framework.Audio
             GraphicsDevice.NoteLine("cue " + cueName);
         }
 
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 }

@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework.Audio
                 throw new FileNotFoundException("Could not find the wave bank file.", nonStreamingWaveBankFilename);
         }
 
-        public bool IsDisposed { get; private set; }
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 }

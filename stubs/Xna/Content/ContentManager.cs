@@ -17,11 +17,8 @@ namespace Microsoft.Xna.Framework.Content
 
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
-            ServiceProvider = serviceProvider;
             RootDirectory = rootDirectory;
         }
-
-        public IServiceProvider ServiceProvider { get; private set; }
 
         public string RootDirectory
         {
@@ -60,7 +57,7 @@ namespace Microsoft.Xna.Framework.Content
             }
             else
             {
-                try { asset = XmlContent.Load(this, file, assetName, type); }
+                try { asset = XmlContent.Load(file, assetName, type); }
                 catch (ContentLoadException) { throw; }
                 catch (Exception e) { throw new ContentLoadException("Error loading \"" + assetName + "\". " + e.Message, e); }
             }

@@ -9,16 +9,11 @@ namespace Microsoft.Xna.Framework.Content
     {
         readonly List<ContentTypeReader> typeReaders;
 
-        internal ContentReader(ContentManager contentManager, Stream input, string assetName, List<ContentTypeReader> typeReaders)
+        internal ContentReader(Stream input, List<ContentTypeReader> typeReaders)
             : base(input)
         {
-            ContentManager = contentManager;
-            AssetName = assetName;
             this.typeReaders = typeReaders;
         }
-
-        public ContentManager ContentManager { get; private set; }
-        public string AssetName { get; private set; }
 
         public Vector2 ReadVector2() { return new Vector2(ReadSingle(), ReadSingle()); }
         public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }

@@ -10,10 +10,6 @@ namespace Microsoft.Xna.Framework.Content
     {
         static readonly Dictionary<Type, ContentTypeReader> found = new Dictionary<Type, ContentTypeReader>();
 
-        protected ContentTypeReader(Type targetType) { TargetType = targetType; }
-
-        public Type TargetType { get; private set; }
-
         protected internal abstract object Read(ContentReader input, object existingInstance);
 
         // The reader for a type: XNA's list reader for List<T>, else the project's ContentTypeReader<T>
@@ -59,7 +55,7 @@ namespace Microsoft.Xna.Framework.Content
 
     public abstract class ContentTypeReader<T> : ContentTypeReader
     {
-        protected ContentTypeReader() : base(typeof(T)) { }
+        protected ContentTypeReader() { }
 
         protected internal override object Read(ContentReader input, object existingInstance)
         {

@@ -15,7 +15,7 @@ namespace Microsoft.Xna.Framework.Content
 {
     internal static class XmlContent
     {
-        internal static object Load(ContentManager manager, string xmlPath, string assetName, Type requested)
+        internal static object Load(string xmlPath, string assetName, Type requested)
         {
             XElement asset = XDocument.Load(xmlPath).Root.Element("Asset");
             if (asset == null) throw new ContentLoadException("Error loading \"" + assetName + "\". No Asset element.");
@@ -27,7 +27,7 @@ namespace Microsoft.Xna.Framework.Content
             using (BinaryWriter writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true))
                 WriteObject(writer, readers, value, type);
             stream.Position = 0;
-            using (ContentReader reader = new ContentReader(manager, stream, assetName, readers))
+            using (ContentReader reader = new ContentReader(stream, readers))
                 return reader.ReadObject<object>();
         }
 

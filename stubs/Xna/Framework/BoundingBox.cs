@@ -4,8 +4,6 @@ using System.Globalization;
 
 namespace Microsoft.Xna.Framework
 {
-    public enum ContainmentType { Disjoint, Contains, Intersects }
-
     [Serializable]
     public struct BoundingBox : IEquatable<BoundingBox>
     {
@@ -18,23 +16,6 @@ namespace Microsoft.Xna.Framework
         {
             return !(Max.X < box.Min.X || Min.X > box.Max.X || Max.Y < box.Min.Y || Min.Y > box.Max.Y
                 || Max.Z < box.Min.Z || Min.Z > box.Max.Z);
-        }
-        public ContainmentType Contains(Vector3 point)
-        {
-            if (point.X < Min.X || point.X > Max.X || point.Y < Min.Y || point.Y > Max.Y || point.Z < Min.Z || point.Z > Max.Z)
-                return ContainmentType.Disjoint;
-            return ContainmentType.Contains;
-        }
-        public ContainmentType Contains(BoundingBox box)
-        {
-            if (!Intersects(box)) return ContainmentType.Disjoint;
-            if (box.Min.X >= Min.X && box.Max.X <= Max.X && box.Min.Y >= Min.Y && box.Max.Y <= Max.Y
-                && box.Min.Z >= Min.Z && box.Max.Z <= Max.Z) return ContainmentType.Contains;
-            return ContainmentType.Intersects;
-        }
-        public static BoundingBox CreateMerged(BoundingBox a, BoundingBox b)
-        {
-            return new BoundingBox(Vector3.Min(a.Min, b.Min), Vector3.Max(a.Max, b.Max));
         }
 
         public static bool operator ==(BoundingBox a, BoundingBox b) { return a.Min == b.Min && a.Max == b.Max; }

@@ -1,6 +1,4 @@
 // Stand-in for XNA 3.1: Microsoft.Xna.Framework.DrawableGameComponent. Initialize calls LoadContent once.
-using Microsoft.Xna.Framework.Graphics;
-
 namespace Microsoft.Xna.Framework
 {
     public class DrawableGameComponent : GameComponent, IDrawable
@@ -12,7 +10,6 @@ namespace Microsoft.Xna.Framework
             Visible = true;
         }
 
-        public GraphicsDevice GraphicsDevice { get { return Game.GraphicsDevice; } }
         public bool Visible { get; set; }
         public int DrawOrder { get; set; }
 
@@ -28,6 +25,5 @@ namespace Microsoft.Xna.Framework
 
         public virtual void Draw(GameTime gameTime) { }
         protected virtual void LoadContent() { }
-        protected virtual void UnloadContent() { }
     }
 }

@@ -31,7 +31,6 @@ namespace Microsoft.Xna.Framework
             graphicsDevice = new GraphicsDevice();
             Content = new ContentManager(Services);
             TargetElapsedTime = TimeSpan.FromTicks(166667);
-            IsFixedTimeStep = true;
         }
 
         public event EventHandler Exiting;
@@ -41,8 +40,6 @@ namespace Microsoft.Xna.Framework
         public ContentManager Content { get; set; }
         public GraphicsDevice GraphicsDevice { get { return graphicsDevice; } }
         public bool IsActive { get { return true; } }
-        public bool IsMouseVisible { get; set; }
-        public bool IsFixedTimeStep { get; set; }
         public TimeSpan TargetElapsedTime { get; set; }
 
         public void Run()

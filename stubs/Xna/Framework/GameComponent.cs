@@ -7,11 +7,9 @@ namespace Microsoft.Xna.Framework
     {
         public GameComponent(Game game)
         {
-            Game = game;
             Enabled = true;
         }
 
-        public Game Game { get; private set; }
         public bool Enabled { get; set; }
         public int UpdateOrder { get; set; }
 

@@ -9,7 +9,6 @@ namespace Microsoft.Xna.Framework
         private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
         public void AddService(Type type, object provider) { services.Add(type, provider); }
-        public void RemoveService(Type type) { services.Remove(type); }
         public object GetService(Type type)
         {
             object provider;

@@ -26,9 +26,7 @@ namespace Microsoft.Xna.Framework
 
         public Vector3 Translation { get { return new Vector3(M41, M42, M43); } set { M41 = value.X; M42 = value.Y; M43 = value.Z; } }
         public Vector3 Right { get { return new Vector3(M11, M12, M13); } set { M11 = value.X; M12 = value.Y; M13 = value.Z; } }
-        public Vector3 Left { get { return -Right; } set { Right = -value; } }
         public Vector3 Up { get { return new Vector3(M21, M22, M23); } set { M21 = value.X; M22 = value.Y; M23 = value.Z; } }
-        public Vector3 Down { get { return -Up; } set { Up = -value; } }
         public Vector3 Backward { get { return new Vector3(M31, M32, M33); } set { M31 = value.X; M32 = value.Y; M33 = value.Z; } }
         public Vector3 Forward { get { return -Backward; } set { Backward = -value; } }
 
@@ -38,7 +36,6 @@ namespace Microsoft.Xna.Framework
             Matrix m = Identity; m.M41 = x; m.M42 = y; m.M43 = z; return m;
         }
         public static Matrix CreateScale(float scale) { return CreateScale(scale, scale, scale); }
-        public static Matrix CreateScale(Vector3 scale) { return CreateScale(scale.X, scale.Y, scale.Z); }
         public static Matrix CreateScale(float x, float y, float z)
         {
             Matrix m = Identity; m.M11 = x; m.M22 = y; m.M33 = z; return m;
@@ -53,19 +50,6 @@ namespace Microsoft.Xna.Framework
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
             Matrix m = Identity; m.M11 = c; m.M13 = -s; m.M31 = s; m.M33 = c; return m;
         }
-        public static Matrix CreateRotationZ(float radians)
-        {
-            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
-            Matrix m = Identity; m.M11 = c; m.M12 = s; m.M21 = -s; m.M22 = c; return m;
-        }
-        public static Matrix CreateFromAxisAngle(Vector3 axis, float angle)
-        {
-            return CreateFromQuaternion(Quaternion.CreateFromAxisAngle(axis, angle));
-        }
-        public static Matrix CreateFromYawPitchRoll(float yaw, float pitch, float roll)
-        {
-            return CreateFromQuaternion(Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll));
-        }
         public static Matrix CreateFromQuaternion(Quaternion q)
         {
             float xx = q.X * q.X, yy = q.Y * q.Y, zz = q.Z * q.Z;
@@ -76,14 +60,6 @@ namespace Microsoft.Xna.Framework
             m.M31 = 2f * (zx + yw); m.M32 = 2f * (yz - xw); m.M33 = 1f - 2f * (yy + xx);
             return m;
         }
-        public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector)
-        {
-            Vector3 z = Vector3.Normalize(cameraPosition - cameraTarget);
-            Vector3 x = Vector3.Normalize(Vector3.Cross(cameraUpVector, z));
-            Vector3 y = Vector3.Cross(z, x);
-            return new Matrix(x.X, y.X, z.X, 0, x.Y, y.Y, z.Y, 0, x.Z, y.Z, z.Z, 0,
-                -Vector3.Dot(x, cameraPosition), -Vector3.Dot(y, cameraPosition), -Vector3.Dot(z, cameraPosition), 1);
-        }
         public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
         {
             float ys = 1f / (float)Math.Tan(fieldOfView * 0.5f);
@@ -93,21 +69,6 @@ namespace Microsoft.Xna.Framework
             m.M43 = nearPlaneDistance * farPlaneDistance / (nearPlaneDistance - farPlaneDistance);
             return m;
         }
-        public static Matrix CreateOrthographic(float width, float height, float zNearPlane, float zFarPlane)
-        {
-            Matrix m = Identity;
-            m.M11 = 2f / width; m.M22 = 2f / height; m.M33 = 1f / (zNearPlane - zFarPlane); m.M43 = zNearPlane / (zNearPlane - zFarPlane);
-            return m;
-        }
-        public static Matrix CreateBillboard(Vector3 objectPosition, Vector3 cameraPosition, Vector3 cameraUpVector, Vector3? cameraForwardVector)
-        {
-            Vector3 z = objectPosition - cameraPosition;
-            if (z.LengthSquared() < 0.0001f) z = cameraForwardVector.HasValue ? -cameraForwardVector.Value : Vector3.Forward;
-            z.Normalize();
-            Vector3 x = Vector3.Normalize(Vector3.Cross(cameraUpVector, z));
-            Vector3 y = Vector3.Cross(z, x);
-            return new Matrix(x.X, x.Y, x.Z, 0, y.X, y.Y, y.Z, 0, z.X, z.Y, z.Z, 0, objectPosition.X, objectPosition.Y, objectPosition.Z, 1);
-        }
 
         public static Matrix Invert(Matrix matrix)
         {
@@ -115,19 +76,8 @@ namespace Microsoft.Xna.Framework
             N.Matrix4x4.Invert(matrix.ToNumerics(), out r);
             return FromNumerics(r);
         }
-        public static Matrix Transpose(Matrix m)
-        {
-            return new Matrix(m.M11, m.M21, m.M31, m.M41, m.M12, m.M22, m.M32, m.M42,
-                m.M13, m.M23, m.M33, m.M43, m.M14, m.M24, m.M34, m.M44);
-        }
-        public static Matrix Multiply(Matrix a, Matrix b) { return a * b; }
-        public float Determinant() { return ToNumerics().GetDeterminant(); }
 
         public static Matrix operator *(Matrix a, Matrix b) { return FromNumerics(a.ToNumerics() * b.ToNumerics()); }
-        public static Matrix operator *(Matrix a, float s) { return FromNumerics(a.ToNumerics() * s); }
-        public static Matrix operator +(Matrix a, Matrix b) { return FromNumerics(a.ToNumerics() + b.ToNumerics()); }
-        public static Matrix operator -(Matrix a, Matrix b) { return FromNumerics(a.ToNumerics() - b.ToNumerics()); }
-        public static Matrix operator -(Matrix a) { return FromNumerics(-a.ToNumerics()); }
         public static bool operator ==(Matrix a, Matrix b) { return a.ToNumerics() == b.ToNumerics(); }
         public static bool operator !=(Matrix a, Matrix b) { return !(a == b); }
 

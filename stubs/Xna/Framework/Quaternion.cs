@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework
         public float W;
 
         public Quaternion(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
-        public Quaternion(Vector3 vectorPart, float scalarPart) { X = vectorPart.X; Y = vectorPart.Y; Z = vectorPart.Z; W = scalarPart; }
 
         public static Quaternion Identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -22,32 +21,13 @@ namespace Microsoft.Xna.Framework
             float s = (float)Math.Sin(angle * 0.5f);
             return new Quaternion(axis.X * s, axis.Y * s, axis.Z * s, (float)Math.Cos(angle * 0.5f));
         }
-        public static Quaternion CreateFromYawPitchRoll(float yaw, float pitch, float roll)
-        {
-            float sr = (float)Math.Sin(roll * 0.5f), cr = (float)Math.Cos(roll * 0.5f);
-            float sp = (float)Math.Sin(pitch * 0.5f), cp = (float)Math.Cos(pitch * 0.5f);
-            float sy = (float)Math.Sin(yaw * 0.5f), cy = (float)Math.Cos(yaw * 0.5f);
-            return new Quaternion(cy * sp * cr + sy * cp * sr, sy * cp * cr - cy * sp * sr,
-                cy * cp * sr - sy * sp * cr, cy * cp * cr + sy * sp * sr);
-        }
 
         public float LengthSquared() { return X * X + Y * Y + Z * Z + W * W; }
         public float Length() { return (float)Math.Sqrt(LengthSquared()); }
         public void Normalize() { float l = Length(); if (l != 0f) { X /= l; Y /= l; Z /= l; W /= l; } }
         public static Quaternion Normalize(Quaternion q) { q.Normalize(); return q; }
-        public void Conjugate() { X = -X; Y = -Y; Z = -Z; }
-        public static Quaternion Conjugate(Quaternion q) { q.Conjugate(); return q; }
-        public static Quaternion Inverse(Quaternion q)
-        {
-            float l = q.LengthSquared();
-            return new Quaternion(-q.X / l, -q.Y / l, -q.Z / l, q.W / l);
-        }
-        public static float Dot(Quaternion a, Quaternion b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z + a.W * b.W; }
 
         public static Quaternion operator +(Quaternion a, Quaternion b) { return new Quaternion(a.X + b.X, a.Y + b.Y, a.Z + b.Z, a.W + b.W); }
-        public static Quaternion operator -(Quaternion a, Quaternion b) { return new Quaternion(a.X - b.X, a.Y - b.Y, a.Z - b.Z, a.W - b.W); }
-        public static Quaternion operator -(Quaternion a) { return new Quaternion(-a.X, -a.Y, -a.Z, -a.W); }
-        public static Quaternion operator *(Quaternion a, float s) { return new Quaternion(a.X * s, a.Y * s, a.Z * s, a.W * s); }
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             float cx = a.Y * b.Z - a.Z * b.Y, cy = a.Z * b.X - a.X * b.Z, cz = a.X * b.Y - a.Y * b.X;

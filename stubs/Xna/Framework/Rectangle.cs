@@ -14,15 +14,6 @@ namespace Microsoft.Xna.Framework
 
         public Rectangle(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
 
-        public static Rectangle Empty { get { return new Rectangle(); } }
-        public int Left { get { return X; } }
-        public int Right { get { return X + Width; } }
-        public int Top { get { return Y; } }
-        public int Bottom { get { return Y + Height; } }
-
-        public bool Contains(int x, int y) { return X <= x && x < X + Width && Y <= y && y < Y + Height; }
-        public bool Intersects(Rectangle r) { return r.X < Right && X < r.Right && r.Y < Bottom && Y < r.Bottom; }
-
         public static bool operator ==(Rectangle a, Rectangle b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
         public static bool operator !=(Rectangle a, Rectangle b) { return !(a == b); }
         public bool Equals(Rectangle other) { return this == other; }

@@ -11,29 +11,10 @@ namespace Microsoft.Xna.Framework
         public float Y;
 
         public Vector2(float x, float y) { X = x; Y = y; }
-        public Vector2(float value) { X = value; Y = value; }
 
         public static Vector2 Zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 One { get { return new Vector2(1f, 1f); } }
-        public static Vector2 UnitX { get { return new Vector2(1f, 0f); } }
-        public static Vector2 UnitY { get { return new Vector2(0f, 1f); } }
-
-        public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
-        public float LengthSquared() { return X * X + Y * Y; }
-        public void Normalize() { float l = Length(); if (l != 0f) { X /= l; Y /= l; } }
-        public static Vector2 Normalize(Vector2 v) { v.Normalize(); return v; }
-        public static float Dot(Vector2 a, Vector2 b) { return a.X * b.X + a.Y * b.Y; }
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).Length(); }
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * t; }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
-        public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
-        public static Vector2 operator *(float s, Vector2 a) { return new Vector2(a.X * s, a.Y * s); }
-        public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.X / b.X, a.Y / b.Y); }
-        public static Vector2 operator /(Vector2 a, float s) { return new Vector2(a.X / s, a.Y / s); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 

@@ -12,23 +12,13 @@ namespace Microsoft.Xna.Framework
         public float Z;
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
-        public Vector3(float value) { X = value; Y = value; Z = value; }
-        public Vector3(Vector2 value, float z) { X = value.X; Y = value.Y; Z = z; }
 
         public static Vector3 Zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 One { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 UnitX { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 UnitY { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 UnitZ { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 Up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 Down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 Right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 Left { get { return new Vector3(-1f, 0f, 0f); } }
-        public static Vector3 Forward { get { return new Vector3(0f, 0f, -1f); } }
-        public static Vector3 Backward { get { return new Vector3(0f, 0f, 1f); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z); }
-        public float LengthSquared() { return X * X + Y * Y + Z * Z; }
         public void Normalize() { float l = Length(); if (l != 0f) { X /= l; Y /= l; Z /= l; } }
         public static Vector3 Normalize(Vector3 v) { v.Normalize(); return v; }
         public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
@@ -37,10 +27,6 @@ namespace Microsoft.Xna.Framework
             return new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
         }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).Length(); }
-        public static float DistanceSquared(Vector3 a, Vector3 b) { return (a - b).LengthSquared(); }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
-        public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z)); }
-        public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z)); }
 
         public static Vector3 Transform(Vector3 v, Matrix m)
         {
@@ -49,22 +35,11 @@ namespace Microsoft.Xna.Framework
                 v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32 + m.M42,
                 v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + m.M43);
         }
-        public static Vector3 TransformNormal(Vector3 v, Matrix m)
-        {
-            return new Vector3(
-                v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31,
-                v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32,
-                v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33);
-        }
-        public static Vector3 Transform(Vector3 v, Quaternion q) { return Transform(v, Matrix.CreateFromQuaternion(q)); }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.X, -a.Y, -a.Z); }
-        public static Vector3 operator *(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
         public static Vector3 operator *(Vector3 a, float s) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static Vector3 operator *(float s, Vector3 a) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static Vector3 operator /(Vector3 a, Vector3 b) { return new Vector3(a.X / b.X, a.Y / b.Y, a.Z / b.Z); }
         public static Vector3 operator /(Vector3 a, float s) { return new Vector3(a.X / s, a.Y / s, a.Z / s); }
         public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }

@@ -87,16 +87,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInEventArgs : EventArgs
     {
-        readonly SignedInGamer gamer;
-
         public SignedInEventArgs(SignedInGamer gamer)
         {
-            this.gamer = gamer;
-        }
-
-        public SignedInGamer Gamer
-        {
-            get { return gamer; }
         }
     }
 }

@@ -12,21 +12,15 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public Color(byte r, byte g, byte b) : this(r, g, b, (byte)255) { }
         public Color(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(new Vector4(r, g, b, 1f)) { }
-        public Color(float r, float g, float b, float a) : this(new Vector4(r, g, b, a)) { }
-        public Color(Vector3 vector) : this(new Vector4(vector, 1f)) { }
         public Color(Vector4 vector) { r = ToByte(vector.X); g = ToByte(vector.Y); b = ToByte(vector.Z); a = ToByte(vector.W); }
-        public Color(Color rgb, byte a) { r = rgb.r; g = rgb.g; b = rgb.b; this.a = a; }
 
         static byte ToByte(float value) { return (byte)Math.Round(Math.Clamp(value, 0f, 1f) * 255f); }
 
         public byte R { get { return r; } set { r = value; } }
         public byte G { get { return g; } set { g = value; } }
         public byte B { get { return b; } set { b = value; } }
-        public byte A { get { return a; } set { a = value; } }
         public uint PackedValue { get { return (uint)(a << 24 | r << 16 | g << 8 | b); } }
 
-        public Vector3 ToVector3() { return new Vector3(r / 255f, g / 255f, b / 255f); }
         public Vector4 ToVector4() { return new Vector4(r / 255f, g / 255f, b / 255f, a / 255f); }
 
         public static bool operator ==(Color x, Color y) { return x.PackedValue == y.PackedValue; }
@@ -36,15 +30,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public override int GetHashCode() { return (int)PackedValue; }
         public override string ToString() { return "{R:" + r + " G:" + g + " B:" + b + " A:" + a + "}"; }
 
-        public static Color TransparentBlack { get { return new Color(0, 0, 0, 0); } }
-        public static Color TransparentWhite { get { return new Color(255, 255, 255, 0); } }
         public static Color Aquamarine { get { return new Color(127, 255, 212); } }
         public static Color Black { get { return new Color(0, 0, 0); } }
         public static Color Blue { get { return new Color(0, 0, 255); } }
-        public static Color CornflowerBlue { get { return new Color(100, 149, 237); } }
         public static Color DarkViolet { get { return new Color(148, 0, 211); } }
-        public static Color Gray { get { return new Color(128, 128, 128); } }
-        public static Color Green { get { return new Color(0, 128, 0); } }
         public static Color LightSteelBlue { get { return new Color(176, 196, 222); } }
         public static Color Orange { get { return new Color(255, 165, 0); } }
         public static Color Orchid { get { return new Color(218, 112, 214); } }

@@ -21,26 +21,17 @@ namespace Microsoft.Xna.Framework.Graphics
         public EffectTechnique CurrentTechnique { get; set; }
 
         public void Begin() { }
-        public void Begin(SaveStateMode saveStateMode) { }
         public void End() { }
-        public void CommitChanges() { }
     }
 
     public sealed class EffectParameter
     {
-        internal EffectParameter(string name) { Name = name; }
-        public string Name { get; private set; }
+        internal EffectParameter() { }
         internal object Value { get; private set; }
 
-        public void SetValue(bool value) { Value = value; }
-        public void SetValue(int value) { Value = value; }
-        public void SetValue(float value) { Value = value; }
-        public void SetValue(Vector2 value) { Value = value; }
         public void SetValue(Vector3 value) { Value = value; }
         public void SetValue(Vector4 value) { Value = value; }
-        public void SetValue(Vector4[] value) { Value = value; }
         public void SetValue(Matrix value) { Value = value; }
-        public void SetValue(Matrix[] value) { Value = value; }
         public void SetValue(Texture value) { Value = value; }
     }
 
@@ -53,23 +44,20 @@ namespace Microsoft.Xna.Framework.Graphics
             get
             {
                 EffectParameter p;
-                if (!parameters.TryGetValue(name, out p)) parameters[name] = p = new EffectParameter(name);
+                if (!parameters.TryGetValue(name, out p)) parameters[name] = p = new EffectParameter();
                 return p;
             }
         }
-        public int Count { get { return parameters.Count; } }
         public IEnumerator<EffectParameter> GetEnumerator() { return parameters.Values.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public sealed class EffectTechnique
     {
-        internal EffectTechnique(string name)
+        internal EffectTechnique()
         {
-            Name = name;
-            Passes = new EffectPassCollection(new EffectPass("P0"));
+            Passes = new EffectPassCollection(new EffectPass());
         }
-        public string Name { get; private set; }
         public EffectPassCollection Passes { get; private set; }
     }
 
@@ -82,19 +70,17 @@ namespace Microsoft.Xna.Framework.Graphics
             get
             {
                 EffectTechnique t;
-                if (!techniques.TryGetValue(name, out t)) techniques[name] = t = new EffectTechnique(name);
+                if (!techniques.TryGetValue(name, out t)) techniques[name] = t = new EffectTechnique();
                 return t;
             }
         }
-        public int Count { get { return techniques.Count; } }
         public IEnumerator<EffectTechnique> GetEnumerator() { return techniques.Values.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public sealed class EffectPass
     {
-        internal EffectPass(string name) { Name = name; }
-        public string Name { get; private set; }
+        internal EffectPass() { }
         public void Begin() { }
         public void End() { }
     }
@@ -103,8 +89,6 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         readonly List<EffectPass> passes;
         internal EffectPassCollection(params EffectPass[] passes) { this.passes = new List<EffectPass>(passes); }
-        public EffectPass this[int index] { get { return passes[index]; } }
-        public int Count { get { return passes.Count; } }
         public IEnumerator<EffectPass> GetEnumerator() { return passes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -113,26 +97,14 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public BasicEffect(GraphicsDevice device, EffectPool effectPool) : base("BasicEffect")
         {
-            GraphicsDevice = device;
             World = View = Projection = Matrix.Identity;
             Alpha = 1f;
-            DiffuseColor = Vector3.One;
         }
 
         public Matrix World { get; set; }
         public Matrix View { get; set; }
         public Matrix Projection { get; set; }
-        public Texture2D Texture { get; set; }
-        public bool TextureEnabled { get; set; }
         public float Alpha { get; set; }
-        public Vector3 DiffuseColor { get; set; }
-        public Vector3 EmissiveColor { get; set; }
-        public Vector3 SpecularColor { get; set; }
-        public Vector3 AmbientLightColor { get; set; }
-        public bool LightingEnabled { get; set; }
-        public bool VertexColorEnabled { get; set; }
-        public bool PreferPerPixelLighting { get; set; }
-        public void EnableDefaultLighting() { LightingEnabled = true; }
     }
 
     public sealed class EffectPool : IDisposable

@@ -40,8 +40,6 @@ namespace Microsoft.Xna.Framework.Graphics
             RenderState = new RenderState();
             Textures = new TextureCollection();
             Vertices = new VertexStreamCollection();
-            Viewport = new Viewport { Width = 1280, Height = 720, MaxDepth = 1f };
-            PresentationParameters = new PresentationParameters { BackBufferWidth = 1280, BackBufferHeight = 720 };
         }
 
         public RenderState RenderState { get; private set; }
@@ -49,16 +47,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public VertexStreamCollection Vertices { get; private set; }
         public IndexBuffer Indices { get; set; }
         public VertexDeclaration VertexDeclaration { get; set; }
-        public Viewport Viewport { get; set; }
-        public PresentationParameters PresentationParameters { get; private set; }
-        public bool IsDisposed { get; private set; }
 
         public void Clear(Color color) { }
-        public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
 
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct { NoteTexture(); }
-        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices, short[] indexData, int indexOffset, int primitiveCount) where T : struct { NoteTexture(); }
-        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) { NoteTexture(); }
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { NoteTexture(); }
 
         void NoteTexture()
@@ -92,7 +84,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Console.Out.Flush();
         }
 
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 
     // Stand-in for XNA 3.1 RenderState: plain properties with XNA's defaults.
@@ -101,14 +93,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool AlphaBlendEnable { get; set; }
         public Blend SourceBlend { get; set; } = Blend.One;
         public Blend DestinationBlend { get; set; } = Blend.Zero;
-        public BlendFunction BlendFunction { get; set; } = BlendFunction.Add;
-        public bool AlphaTestEnable { get; set; }
-        public CompareFunction AlphaFunction { get; set; } = CompareFunction.Always;
-        public int ReferenceAlpha { get; set; }
         public bool DepthBufferEnable { get; set; } = true;
         public bool DepthBufferWriteEnable { get; set; } = true;
-        public CullMode CullMode { get; set; } = CullMode.CullCounterClockwiseFace;
-        public FillMode FillMode { get; set; } = FillMode.Solid;
     }
 
     public sealed class TextureCollection
@@ -125,28 +111,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public sealed class VertexStream
     {
-        public VertexBuffer VertexBuffer { get; private set; }
-        public int OffsetInBytes { get; private set; }
-        public int VertexStride { get; private set; }
-        public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride) { VertexBuffer = vb; OffsetInBytes = offsetInBytes; VertexStride = vertexStride; }
-    }
-
-    [Serializable]
-    public struct Viewport
-    {
-        public int X { get; set; }
-        public int Y { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
-        public float MinDepth { get; set; }
-        public float MaxDepth { get; set; }
-        public float AspectRatio { get { return Height == 0 ? 0f : (float)Width / Height; } }
-    }
-
-    public class PresentationParameters
-    {
-        public int BackBufferWidth { get; set; }
-        public int BackBufferHeight { get; set; }
-        public bool IsFullScreen { get; set; }
+        public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride) { }
     }
 }

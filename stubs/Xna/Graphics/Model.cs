@@ -14,7 +14,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public ModelBoneCollection Bones { get; private set; }
         public ModelMeshCollection Meshes { get; private set; }
-        public ModelBone Root { get; private set; }
         public object Tag { get; set; }
 
         public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
@@ -26,21 +25,14 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        public void CopyBoneTransformsTo(Matrix[] destinationBoneTransforms)
-        {
-            for (int i = 0; i < Bones.Count; i++) destinationBoneTransforms[i] = Bones[i].Transform;
-        }
-
         internal static Model Placeholder(string name)
         {
             MemoryStream vertices = new MemoryStream();
             BinaryWriter w = new BinaryWriter(vertices);
-            List<short> indices = new List<short>();
             Vector3[] normals = { Vector3.UnitX, -Vector3.UnitX, Vector3.UnitY, -Vector3.UnitY, Vector3.UnitZ, -Vector3.UnitZ };
             foreach (Vector3 n in normals)
             {
                 Vector3 u = new Vector3(n.Y, n.Z, n.X), v = Vector3.Cross(n, u);
-                short first = (short)(vertices.Length / 32);
                 Vector3[] corners = { n - u - v, n + u - v, n + u + v, n - u + v };
                 Vector2[] uv = { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0) };
                 for (int i = 0; i < 4; i++)
@@ -49,29 +41,27 @@ namespace Microsoft.Xna.Framework.Graphics
                     w.Write(n.X); w.Write(n.Y); w.Write(n.Z);
                     w.Write(uv[i].X); w.Write(uv[i].Y);
                 }
-                foreach (int i in new[] { 0, 1, 2, 0, 2, 3 }) indices.Add((short)(first + i));
             }
             w.Flush();
 
             BasicEffect effect = new BasicEffect(null, null);
             ModelMeshPart part = new ModelMeshPart
             {
-                NumVertices = 24, PrimitiveCount = 12, VertexStride = 32, Effect = effect,
+                NumVertices = 24, PrimitiveCount = 12, VertexStride = 32,
                 VertexDeclaration = new VertexDeclaration(null, VertexPositionNormalTexture.VertexElements),
             };
-            ModelBone root = new ModelBone { Name = name, Index = 0, Transform = Matrix.Identity };
+            ModelBone root = new ModelBone { Index = 0, Transform = Matrix.Identity };
             ModelMesh mesh = new ModelMesh
             {
                 Name = name, ParentBone = root,
                 MeshParts = new ModelMeshPartCollection(new[] { part }),
                 Effects = new ModelEffectCollection(new Effect[] { effect }),
                 VertexBuffer = new VertexBuffer(vertices.ToArray()),
-                IndexBuffer = new IndexBuffer(indices.ToArray()),
+                IndexBuffer = new IndexBuffer(),
             };
             root.Children = new ModelBoneCollection(new ModelBone[0]);
             return new Model
             {
-                Root = root,
                 Bones = new ModelBoneCollection(new[] { root }),
                 Meshes = new ModelMeshCollection(new[] { mesh }),
                 Tag = new BoundingBox(new Vector3(-1, -1, -1), new Vector3(1, 1, 1)),
@@ -88,10 +78,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelEffectCollection Effects { get; internal set; }
         public VertexBuffer VertexBuffer { get; internal set; }
         public IndexBuffer IndexBuffer { get; internal set; }
-        public object Tag { get; set; }
 
         public void Draw() { GraphicsDevice.NoteCounted("model " + Name); }
-        public void Draw(SaveStateMode saveStateMode) { Draw(); }
     }
 
     public sealed class ModelMeshPart
@@ -104,15 +92,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public int StreamOffset { get; internal set; }
         public int VertexStride { get; internal set; }
         public VertexDeclaration VertexDeclaration { get; internal set; }
-        public Effect Effect { get; set; }
-        public object Tag { get; set; }
     }
 
     public sealed class ModelBone
     {
         internal ModelBone() { }
         public int Index { get; internal set; }
-        public string Name { get; internal set; }
         public ModelBone Parent { get; internal set; }
         public ModelBoneCollection Children { get; internal set; }
         public Matrix Transform { get; set; }
@@ -121,7 +106,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh>
     {
         internal ModelMeshCollection(IList<ModelMesh> list) : base(list) { }
-        public ModelMesh this[string meshName] { get { foreach (ModelMesh m in this) if (m.Name == meshName) return m; throw new KeyNotFoundException(meshName); } }
     }
 
     public sealed class ModelMeshPartCollection : ReadOnlyCollection<ModelMeshPart>
@@ -137,6 +121,5 @@ namespace Microsoft.Xna.Framework.Graphics
     public sealed class ModelBoneCollection : ReadOnlyCollection<ModelBone>
     {
         internal ModelBoneCollection(IList<ModelBone> list) : base(list) { }
-        public ModelBone this[string boneName] { get { foreach (ModelBone b in this) if (b.Name == boneName) return b; throw new KeyNotFoundException(boneName); } }
     }
 }

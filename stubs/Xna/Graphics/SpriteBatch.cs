@@ -6,26 +6,13 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public class SpriteBatch : GraphicsResource
     {
-        public SpriteBatch(GraphicsDevice graphicsDevice) { GraphicsDevice = graphicsDevice; }
+        public SpriteBatch(GraphicsDevice graphicsDevice) { }
 
-        public void Begin() { }
         public void Begin(SpriteBlendMode blendMode) { }
-        public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { }
-        public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode, Matrix transformMatrix) { }
         public void End() { }
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color) { NoteSprite(texture, destinationRectangle); }
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color) { NoteSprite(texture, destinationRectangle); }
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)
-        {
-            NoteSprite(texture, destinationRectangle);
-        }
-        public void Draw(Texture2D texture, Vector2 position, Color color)
-        {
-            NoteSprite(texture, new Rectangle((int)position.X, (int)position.Y, texture.Width, texture.Height));
-        }
 
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) { NoteText(text, position, color); }
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
             NoteText(text, position, color);

@@ -19,8 +19,6 @@ namespace Microsoft.Xna.Framework.Input
         public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
         public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
         public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
-        public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
-        internal Buttons Value { get { return buttons; } }
     }
 
     public struct GamePadDPad
@@ -87,21 +85,9 @@ namespace Microsoft.Xna.Framework.Input
         private static ButtonState Pressed(Buttons all, Buttons b) { return (all & b) != 0 ? ButtonState.Pressed : ButtonState.Released; }
 
         public bool IsConnected { get { return connected; } }
-        public int PacketNumber { get { return 0; } }
         public GamePadButtons Buttons { get { return buttons; } }
         public GamePadDPad DPad { get { return dPad; } }
         public GamePadThumbSticks ThumbSticks { get { return thumbSticks; } }
         public GamePadTriggers Triggers { get { return triggers; } }
-
-        public bool IsButtonDown(Buttons button)
-        {
-            Buttons all = buttons.Value;
-            if (dPad.Up == ButtonState.Pressed) all |= Input.Buttons.DPadUp;
-            if (dPad.Down == ButtonState.Pressed) all |= Input.Buttons.DPadDown;
-            if (dPad.Left == ButtonState.Pressed) all |= Input.Buttons.DPadLeft;
-            if (dPad.Right == ButtonState.Pressed) all |= Input.Buttons.DPadRight;
-            return (all & button) == button;
-        }
-        public bool IsButtonUp(Buttons button) { return !IsButtonDown(button); }
     }
 }

@@ -31,8 +31,6 @@ namespace Microsoft.Xna.Framework.Input
             }
         }
 
-        public static KeyboardState GetState(PlayerIndex playerIndex) { return GetState(); }
-
         /// <summary>Stand-in only (tests): from now on GetState returns exactly this state; the terminal is ignored.</summary>
         public static void SetState(KeyboardState state)
         {

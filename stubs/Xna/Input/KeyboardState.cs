@@ -28,8 +28,6 @@ namespace Microsoft.Xna.Framework.Input
             ulong w = (c >> 6) == 0 ? k0 : (c >> 6) == 1 ? k1 : (c >> 6) == 2 ? k2 : k3;
             return (w & (1UL << (c & 63))) != 0;
         }
-        public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
-        public KeyState this[Keys key] { get { return IsKeyDown(key) ? KeyState.Down : KeyState.Up; } }
 
         public Keys[] GetPressedKeys()
         {

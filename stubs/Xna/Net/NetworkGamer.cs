@@ -15,7 +15,6 @@ namespace Microsoft.Xna.Framework.Net
 
         public bool IsReady { get { return Member.IsReady; } }
         public bool IsHost { get { return Member.IsHost; } }
-        public bool IsLocal { get { return this is LocalNetworkGamer; } }
     }
 
     public sealed class LocalNetworkGamer : NetworkGamer

@@ -33,8 +33,6 @@ namespace Microsoft.Xna.Framework.Net
             if (copy != null) copy.values.CopyTo(values, 0);
         }
 
-        public int Count { get { return values.Length; } }
-
         public int? this[int index]
         {
             get { return values[index]; }
@@ -102,16 +100,12 @@ namespace Microsoft.Xna.Framework.Net
 
     public class GamerJoinedEventArgs : EventArgs
     {
-        readonly NetworkGamer gamer;
-        public GamerJoinedEventArgs(NetworkGamer gamer) { this.gamer = gamer; }
-        public NetworkGamer Gamer { get { return gamer; } }
+        public GamerJoinedEventArgs(NetworkGamer gamer) { }
     }
 
     public class GamerLeftEventArgs : EventArgs
     {
-        readonly NetworkGamer gamer;
-        public GamerLeftEventArgs(NetworkGamer gamer) { this.gamer = gamer; }
-        public NetworkGamer Gamer { get { return gamer; } }
+        public GamerLeftEventArgs(NetworkGamer gamer) { }
     }
 
     public class GameStartedEventArgs : EventArgs

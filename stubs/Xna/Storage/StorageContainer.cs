@@ -7,15 +7,10 @@ namespace Microsoft.Xna.Framework.Storage
 {
     public sealed class StorageContainer : IDisposable
     {
-        readonly StorageDevice device;
-        readonly string titleName;
         readonly string path;
-        bool isDisposed;
 
-        internal StorageContainer(StorageDevice device, string titleName, string path)
+        internal StorageContainer(string path)
         {
-            this.device = device;
-            this.titleName = titleName;
             this.path = path;
         }
 
@@ -29,24 +24,8 @@ namespace Microsoft.Xna.Framework.Storage
             get { return path; }
         }
 
-        public string TitleName
-        {
-            get { return titleName; }
-        }
-
-        public StorageDevice StorageDevice
-        {
-            get { return device; }
-        }
-
-        public bool IsDisposed
-        {
-            get { return isDisposed; }
-        }
-
         public void Dispose()
         {
-            isDisposed = true;
         }
     }
 }

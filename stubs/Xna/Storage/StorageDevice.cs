@@ -28,7 +28,7 @@ namespace Microsoft.Xna.Framework.Storage
                 root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".blockbuster-storage");
             string path = Path.GetFullPath(Path.Combine(root, titleName)); // XNA container paths are always full paths
             Directory.CreateDirectory(path);
-            return new StorageContainer(this, titleName, path);
+            return new StorageContainer(path);
         }
     }
 }

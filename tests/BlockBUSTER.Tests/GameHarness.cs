@@ -61,6 +61,50 @@ namespace BlockBUSTER.Tests
         }
 
         /// <summary>
+        /// Main menu > Training > difficulty (0 Easy, 1 Normal, 2 Hard) > mission (0 Boot Camp,
+        /// 1 Special Forces, 2 Tactical Warfare), as a player picks it. The level then waits for its serve.
+        /// </summary>
+        public static BlockBUSTERGame StartTraining(int difficulty, int mission)
+        {
+            BlockBUSTERGame game = StartAtMainMenu();
+            Press(Keys.Enter);
+            for (int i = 0; i < difficulty; i++)
+            {
+                Press(Keys.Down);
+            }
+            Press(Keys.Enter);
+            for (int i = 0; i < mission; i++)
+            {
+                Press(Keys.Down);
+            }
+            Press(Keys.Enter);
+            Assert.False(game.MenuManager.ShowMenu);
+            Assert.Equal(mission + 1, game.LevelId);
+            return game;
+        }
+
+        /// <summary>
+        /// Space once the serve delay has run out.
+        /// </summary>
+        public static void Serve()
+        {
+            Frames(100);
+            Press(Keys.Space);
+            Assert.False(Program.myGame.NewLevel);
+        }
+
+        /// <summary>
+        /// Holds the keys down for the given frames, then lets go for two.
+        /// </summary>
+        public static void Hold(int frames, params Keys[] keys)
+        {
+            Keyboard.SetState(new KeyboardState(keys));
+            Frames(frames);
+            Keyboard.SetState(new KeyboardState());
+            Frames(2);
+        }
+
+        /// <summary>
         /// Holds the keys down for two frames, then lets go for two.
         /// </summary>
         public static void Press(params Keys[] keys)

@@ -14,32 +14,6 @@ namespace BlockBUSTER.Tests
     public class GameplayTests
     {
         /// <summary>
-        /// Main menu > Training > difficulty (Down presses) > mission (Down presses) > Enter.
-        /// </summary>
-        static BlockBUSTERGame StartTraining(int difficulty, int mission)
-        {
-            BlockBUSTERGame game = GameHarness.StartAtMainMenu();
-            GameHarness.Press(Keys.Enter);
-            for (int i = 0; i < difficulty; i++)
-                GameHarness.Press(Keys.Down);
-            GameHarness.Press(Keys.Enter);
-            for (int i = 0; i < mission; i++)
-                GameHarness.Press(Keys.Down);
-            GameHarness.Press(Keys.Enter);
-            return game;
-        }
-
-        /// <summary>
-        /// Waits out the serve delay and serves with Space.
-        /// </summary>
-        static void Serve(BlockBUSTERGame game)
-        {
-            GameHarness.Frames(95);
-            GameHarness.Press(Keys.Space);
-            Assert.False(game.NewLevel);
-        }
-
-        /// <summary>
         /// Puts the first ball at a place, heading somewhere, free to hit a block.
         /// </summary>
         static void PlaceBall(BlockBUSTERGame game, Vector3 position, Vector3 direction)
@@ -63,7 +37,7 @@ namespace BlockBUSTER.Tests
             float[] ballscale = { 1.0f, 0.9f, 0.8f }, ballaccel = { 1.25f, 1.5f, 1.75f };
             for (int i = 0; i < 3; i++)
             {
-                BlockBUSTERGame game = StartTraining(i, i);
+                BlockBUSTERGame game = GameHarness.StartTraining(i, i);
 
                 Assert.False(game.MenuManager.ShowMenu);
                 Assert.False(game.GameOver);
@@ -117,7 +91,7 @@ namespace BlockBUSTER.Tests
                 campaignblocks += game.ActiveLevel.CurrentLevel.BlockTotalCount;
             }
             game.ActiveLevel.ReInit(game.LevelId = 22);
-            Serve(game);
+            GameHarness.Serve();
             int score = game.Player1Score;
             game.TimePlayingLevel = 100000000;
             game.TimePlayingCampaign = 5000;
@@ -138,7 +112,7 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void ServeWaitsForTheServeDelayAndTheArrowsMoveThePaddle()
         {
-            BlockBUSTERGame game = StartTraining(0, 0);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
 
             GameHarness.Press(Keys.Space);
             Assert.True(game.NewLevel);
@@ -168,8 +142,8 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void TheBallBouncesOffWallsPaddleAndBlocksAndBreaksOnlyBreakableBlocks()
         {
-            BlockBUSTERGame game = StartTraining(0, 0);
-            Serve(game);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
+            GameHarness.Serve();
             LevelManager level = game.ActiveLevel;
 
             // Wall: the ball turns back from the X max wall.
@@ -218,8 +192,8 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void TheFloorDrainsTheShieldBarUntilGameOverAndAResetsTheGameAfterTheServeDelay()
         {
-            BlockBUSTERGame game = StartTraining(0, 0);
-            Serve(game);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
+            GameHarness.Serve();
             LevelManager.sLevel level = game.ActiveLevel.CurrentLevel;
             int fullbar = EnergyBarHeight();
 
@@ -258,7 +232,7 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void ClearedTrainingLevelsGoOnWithTheirLevelBonusUntilTheLastIsWon()
         {
-            BlockBUSTERGame game = StartTraining(0, 0);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
             int[] blocks = new int[4];
             for (int id = 1; id <= 3; id++)
             {
@@ -268,7 +242,7 @@ namespace BlockBUSTER.Tests
             game.ActiveLevel.ReInit(1);
 
             // Level 1: 5 points a block, less a point a second and a point per shield hit on level 1.
-            Serve(game);
+            GameHarness.Serve();
             int score = game.Player1Score;
             game.TimePlayingLevel = 2000;
             game.TimesObjectHitShield = 1;
@@ -283,7 +257,7 @@ namespace BlockBUSTER.Tests
             Assert.Contains("\"" + game.ActiveLevel.CurrentLevel.LevelName + " (Easy)\"", GameHarness.Screen);
 
             // Level 2 took too long: no level bonus, never a negative one.
-            Serve(game);
+            GameHarness.Serve();
             score = game.Player1Score;
             game.TimePlayingLevel = blocks[2] * 5000 + 1000;
             game.ActiveLevel.CurrentLevel.BlockDestroyedCount = blocks[2];
@@ -294,7 +268,7 @@ namespace BlockBUSTER.Tests
 
             // Level 3 is training's last: won, with its level bonus and a training bonus of 0
             // once the whole run took longer than 5 s a block.
-            Serve(game);
+            GameHarness.Serve();
             score = game.Player1Score;
             game.TimePlayingLevel = 1000;
             game.TimesObjectHitShield = 0;

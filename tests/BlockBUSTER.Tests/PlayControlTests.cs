@@ -11,35 +11,6 @@ namespace BlockBUSTER.Tests
     /// </summary>
     public class PlayControlTests
     {
-        /// <summary>
-        /// Main menu > Training > Easy > mission (0 Boot Camp, 1 Special Forces, 2 Tactical
-        /// Warfare), as a player picks it. The level then waits for its serve.
-        /// </summary>
-        internal static BlockBUSTERGame StartTraining(int mission)
-        {
-            BlockBUSTERGame game = GameHarness.StartAtMainMenu();
-            GameHarness.Press(Keys.Enter);
-            GameHarness.Press(Keys.Enter);
-            for (int i = 0; i < mission; i++)
-            {
-                GameHarness.Press(Keys.Down);
-            }
-            GameHarness.Press(Keys.Enter);
-            Assert.False(game.MenuManager.ShowMenu);
-            Assert.Equal(mission + 1, game.LevelId);
-            return game;
-        }
-
-        /// <summary>
-        /// Space once the serve delay has run out.
-        /// </summary>
-        internal static void Serve()
-        {
-            GameHarness.Frames(100);
-            GameHarness.Press(Keys.Space);
-            Assert.False(GameHarness.Game.NewLevel);
-        }
-
         static Vector3 BallPosition()
         {
             return GameHarness.Game.ActiveBall.lActiveBalls[0].BallPosition;
@@ -59,22 +30,11 @@ namespace BlockBUSTER.Tests
             Assert.NotEqual(before, BallPosition());
         }
 
-        /// <summary>
-        /// Holds the keys down for the given frames, then lets go for two.
-        /// </summary>
-        internal static void Hold(int frames, params Keys[] keys)
-        {
-            Keyboard.SetState(new KeyboardState(keys));
-            GameHarness.Frames(frames);
-            Keyboard.SetState(new KeyboardState());
-            GameHarness.Frames(2);
-        }
-
         [Fact]
         public void LosingThePadPausesUntilAPadIsClaimed()
         {
-            BlockBUSTERGame game = StartTraining(0);
-            Serve();
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
+            GameHarness.Serve();
             GamePadState pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0);
 
             GamePad.SetState(PlayerIndex.One, default(GamePadState));
@@ -113,11 +73,11 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void PauseKeyFreezesPlayOnlyOnceTheBallIsServed()
         {
-            BlockBUSTERGame game = StartTraining(0);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
             GameHarness.Press(Keys.Pause);
             Assert.False(game.Pause); // ignored while the level waits for its serve
 
-            Serve();
+            GameHarness.Serve();
             GameHarness.Press(Keys.Pause);
             Assert.True(game.Pause);
             Assert.Contains("\"PAUSED\"", GameHarness.Screen);
@@ -133,8 +93,8 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void EscOpensTheInGameMenuAndPlayHoldsStillBehindIt()
         {
-            BlockBUSTERGame game = StartTraining(2);
-            Serve();
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
+            GameHarness.Serve();
             LevelManager level = game.ActiveLevel;
             level.CurrentLevel.TimeTillNextDisable = 0;
             level.HitBlock(ref level.CurrentLevel.aBlockLevel[0, 2, 0], 10); // a disabled block falls
@@ -178,23 +138,23 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void CameraKeysTurnAndZoomTheViewDuringPlay()
         {
-            BlockBUSTERGame game = StartTraining(0);
-            Serve();
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 0);
+            GameHarness.Serve();
             Matrix start = RotationCamera._3rdPersonMat;
 
-            Hold(10, Keys.D); // yaw
+            GameHarness.Hold(10, Keys.D); // yaw
             Assert.NotEqual(start, RotationCamera._3rdPersonMat);
             Assert.NotEqual(0f, game.CameraOrientationZ); // ball and paddle read the new facing
             Assert.Equal(1f, RotationCamera._3rdPersonMat.Up.Y, 4);
 
-            Hold(10, Keys.W); // pitch
+            GameHarness.Hold(10, Keys.W); // pitch
             Assert.True(RotationCamera._3rdPersonMat.Up.Y < 0.999f);
 
             float distance = game.rotCamera.CameraDistance;
-            Hold(8, Keys.OemComma); // nearer
+            GameHarness.Hold(8, Keys.OemComma); // nearer
             Assert.True(game.rotCamera.CameraDistance > distance);
             distance = game.rotCamera.CameraDistance;
-            Hold(16, Keys.OemPeriod); // farther
+            GameHarness.Hold(16, Keys.OemPeriod); // farther
             Assert.True(game.rotCamera.CameraDistance < distance);
         }
 

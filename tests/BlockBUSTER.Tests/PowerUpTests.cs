@@ -43,8 +43,8 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void EachCaughtPowerUpTakesEffect()
         {
-            BlockBUSTERGame game = PlayControlTests.StartTraining(2);
-            PlayControlTests.Serve();
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
+            GameHarness.Serve();
             Paddle paddle = game.ActivePaddlePlayer1;
             Ball ball = game.ActiveBall;
 
@@ -56,7 +56,7 @@ namespace BlockBUSTER.Tests
             DropOnPaddle(game, PU.Cannon);
             Assert.False(paddle.ShockWavePU); // one power-up at a time: the new one replaces it
             Assert.True(paddle.CannonPU);
-            PlayControlTests.Hold(3, Keys.LeftControl);
+            GameHarness.Hold(3, Keys.LeftControl);
             Assert.Contains("texture PulseBlast", GameHarness.Screen);
 
             DropOnPaddle(game, PU.Spinner);
@@ -80,9 +80,9 @@ namespace BlockBUSTER.Tests
             DropOnPaddle(game, PU.Disrupter);
             Assert.True(paddle.DisrupterPU);
             float x = paddle.RenderLocation.Translation.X;
-            PlayControlTests.Hold(10, Keys.Left, Keys.LeftControl);
+            GameHarness.Hold(10, Keys.Left, Keys.LeftControl);
             Assert.Equal(x, paddle.RenderLocation.Translation.X); // Ctrl holds the paddle still
-            PlayControlTests.Hold(10, Keys.Left);
+            GameHarness.Hold(10, Keys.Left);
             Assert.True(paddle.RenderLocation.Translation.X < x);
 
             DropOnPaddle(game, PU.Adrenalin);
@@ -117,7 +117,7 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void PowerUpsRunOutAfterTheirTimeAndACatchOfTheSameKindRenewsIt()
         {
-            BlockBUSTERGame game = PlayControlTests.StartTraining(2);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
             Paddle paddle = game.ActivePaddlePlayer1;
 
             // Timers count the 16 whole milliseconds of each 1/60 s frame: 20 s is 1250 frames.
@@ -145,7 +145,7 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void FallingPowerUpsAreCappedAndOnlyAMissedBombHurtsTheShield()
         {
-            BlockBUSTERGame game = PlayControlTests.StartTraining(2);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
             Matrix corner = Matrix.CreateTranslation(new Vector3(-5, 0, -5)); // far from the paddle
             for (int i = 0; i < 3; i++)
             {
@@ -166,12 +166,12 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void CannonShotBreaksTheBlockAbove()
         {
-            BlockBUSTERGame game = PlayControlTests.StartTraining(2);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
             DropOnPaddle(game, PU.Cannon);
             Assert.True(game.ActiveLevel.CurrentLevel.aBlockLevel[2, 0, 2].active); // right above the paddle
 
             GameHarness.Frames(30); // the cannon reloads for half a second after a level starts
-            PlayControlTests.Hold(2, Keys.LeftControl);
+            GameHarness.Hold(2, Keys.LeftControl);
             string screens = FramesUntil(() => game.ActiveLevel.CurrentLevel.BlockDestroyedCount == 1, 120);
 
             Assert.False(game.ActiveLevel.CurrentLevel.aBlockLevel[2, 0, 2].active);
@@ -186,7 +186,7 @@ namespace BlockBUSTER.Tests
         [Fact]
         public void DisabledBlocksFallAndCrashOnThePaddleOrTheShield()
         {
-            BlockBUSTERGame game = PlayControlTests.StartTraining(2);
+            BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
             LevelManager level = game.ActiveLevel;
 
             // The block above the paddle, shot when the disable timer has run out, is disabled
@@ -194,7 +194,7 @@ namespace BlockBUSTER.Tests
             level.CurrentLevel.TimeTillNextDisable = 0;
             DropOnPaddle(game, PU.Cannon);
             GameHarness.Frames(30);
-            PlayControlTests.Hold(2, Keys.LeftControl);
+            GameHarness.Hold(2, Keys.LeftControl);
             string screens = FramesUntil(() => level.CurrentLevel.aBlockLevel[2, 0, 2].disabled, 120);
             Assert.True(level.CurrentLevel.aBlockLevel[2, 0, 2].active);
             Assert.Single(game.FallingEffectsManager.Effects);
@@ -228,7 +228,7 @@ namespace BlockBUSTER.Tests
                 GameHarness.Press(Keys.Enter); // Campaign
                 GameHarness.Press(Keys.Enter); // Easy: level 4, which has attacks
                 Assert.Equal(4, game.LevelId);
-                PlayControlTests.Serve();
+                GameHarness.Serve();
                 Ball.sActiveBall held = game.ActiveBall.lActiveBalls[0];
                 held.bBalljammed = 1; // keep the ball on the paddle so it cannot hit the attacker
                 game.ActiveBall.lActiveBalls[0] = held;

@@ -181,14 +181,9 @@ namespace BlockBUSTER
         }
 
         /// <summary>
-        /// Draws the components. The derived Draw then draws the scene and flushes text and
-        /// sprites itself; EndDraw presents anything queued after that.
+        /// The derived Draw draws the scene and flushes text and sprites itself; this draws
+        /// anything queued after that, then presents.
         /// </summary>
-        protected override void Draw(GameTime gameTime)
-        {
-            base.Draw(gameTime);
-        }
-
         protected override void EndDraw()
         {
             font.WriteAll();

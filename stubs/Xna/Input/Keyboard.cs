@@ -1,5 +1,6 @@
 // Stand-in for XNA 3.1: Microsoft.Xna.Framework.Input.Keyboard. Reads the keys typed in the terminal:
 // a key stays down ~150 ms after its last (repeat) press; a key typed with Ctrl also holds LeftControl.
+// A terminal sends no Pause key, so a typed P gives Keys.Pause (no binding of the game uses the P key).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -72,6 +73,7 @@ namespace Microsoft.Xna.Framework.Input
             if (c == '\r' || c == '\n') return Keys.Enter;
             if (c == '\b' || c == (char)127) return Keys.Back;
             if (c == (char)27) return Keys.Escape;
+            if (c == 'p' || c == 'P') return Keys.Pause;
             if (c >= 'a' && c <= 'z') return (Keys)(c - 'a' + (int)Keys.A);
             if (c >= 'A' && c <= 'Z') return (Keys)(c - 'A' + (int)Keys.A);
             if (c >= '0' && c <= '9') return (Keys)(c - '0' + (int)Keys.D0);

@@ -1002,6 +1002,10 @@ namespace BlockBUSTER
         protected override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
+            // Models added earlier in this frame, including during base.Update, are discarded
+            // here, before any early return. What Draw renders is whatever gets added after this
+            // point, such as during base.Draw.
+            numOfModelsToRender = 0;
             // This is the millisecond component of the frame time only, 0-999.
             TimeThisFrame = gameTime.ElapsedGameTime.Milliseconds;
 
@@ -1128,12 +1132,12 @@ namespace BlockBUSTER
                         MenuManager.ReInit();
                         ReInit();
                         LevelReInit();
+                         EndGame();
                         if (bnetgame == true)
                         {
                             MenuManager.CurrentMenu = Menu.Menus.NetworkSelection; 
                             MenuManager.NetworkSelectionItem = Menu.NetworkSelectionItems.CreateXboxLiveSession;
                         }
-                         EndGame();
                     }
                 }
             }
@@ -1152,7 +1156,8 @@ namespace BlockBUSTER
                 MenuManager.RunningDemo = false;
                 MenuManager.MenuSelected = false;
                 MenuManager.ShowMenu = false;
-                GameNetStatus = NetStatus.None;
+                if (GameOver == true)
+                    GameNetStatus = NetStatus.None;
 
                 rotCamera.ResumeCamera();
                     SetCamera(rotCamera);
@@ -1243,11 +1248,6 @@ namespace BlockBUSTER
                     }
                 }
             }
-
-            // Models added earlier in this frame, including during base.Update, are discarded
-            // here. What Draw renders is whatever gets added after this point, such as during
-            // base.Draw.
-            numOfModelsToRender = 0;
 
             if (bShowIntro == false && GameOver == false && LevelBeat)
             {
@@ -1537,8 +1537,9 @@ namespace BlockBUSTER
                         Color.White,
                         aspectratio1);
 
-                    // display scores
-                    Player1 = GetPlayer(1);
+                    // display scores; a network game keeps the gamertags set when it started
+                    if (GameNetStatus == NetStatus.None)
+                        Player1 = GetPlayer(1);
 
                     TextureFont.WriteText(
                             XToRes800(energybarx1),
@@ -2146,6 +2147,7 @@ namespace BlockBUSTER
                     }
                     else
                     {
+                        storageContainer.Dispose();
                         storagedevice = null;
                         highscoresloaded = eXMLFileLoaded.NotLoaded;
                     }
@@ -2153,6 +2155,8 @@ namespace BlockBUSTER
                 catch
                 {
                     // A failure drops the device, so the next attempt asks for one again.
+                    if (highscorestream != null) highscorestream.Close();
+                    if (storageContainer != null) storageContainer.Dispose();
                     storagedevice = null;
                     highscoresloaded = eXMLFileLoaded.NotLoaded;
                 }
@@ -2209,7 +2213,7 @@ namespace BlockBUSTER
                     storagedevice = Guide.EndShowStorageDeviceSelector(result);
                     highscoresloaded = eXMLFileLoaded.Loading;
                 }
-                else
+                else if (highscoresloaded != eXMLFileLoaded.choosingdevice)
                 {
                     StorageDeviceStatus = eXMLStorageDevices.notchosen;
                     highscoresloaded = eXMLFileLoaded.NotLoaded;

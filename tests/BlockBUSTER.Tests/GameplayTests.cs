@@ -212,6 +212,7 @@ namespace BlockBUSTER.Tests
             GameHarness.Frames(30);
             Assert.True(game.GameOver);
             Assert.False(game.Won);
+            Assert.Equal(0f, game.ActiveBall.FirstBall.BallPosition.Y); // a fresh ball, not the one that hit
             Assert.Contains("\"GAME OVER\"", GameHarness.Screen);
             Assert.DoesNotContain("Press 'A' to reset game", GameHarness.Screen);
 

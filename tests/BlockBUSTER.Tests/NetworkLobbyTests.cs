@@ -22,11 +22,14 @@ namespace BlockBUSTER.Tests
                 Assert.True(game.netsession.IsHost);
                 Assert.Contains("\"Waiting for player to join...\"", GameHarness.Screen);
 
+                // Back from the lobby ends the session and returns to the network menu.
                 GameHarness.Press(Keys.Escape);
                 Assert.Null(game.netsession);
+                Assert.Equal(Menu.Menus.NetworkSelection, game.MenuManager.CurrentMenu);
+                Assert.Equal(Menu.NetworkSelectionItems.CreateXboxLiveSession, game.MenuManager.NetworkSelectionItem);
 
                 remote = NetworkSession.HostAsRemote(NetworkSessionType.SystemLink, "RemoteHost", TrainingProperties());
-                ChooseOnNetworkSelection(game, 4);
+                ChooseOnNetworkSelection(game, 3);
                 Assert.Equal(BlockBUSTERGame.NetStatus.WaitingForFindNetGame, game.GameNetStatus);
                 Assert.Contains("Red \"RemoteHost: \"", GameHarness.Screen);
                 Assert.Contains("\"1 players already in this session.\"", GameHarness.Screen);
@@ -45,6 +48,15 @@ namespace BlockBUSTER.Tests
                 GameHarness.Frames(2);
                 Assert.Equal(BlockBUSTERGame.NetStatus.InGame, game.GameNetStatus);
                 Assert.False(game.GameOver);
+                Assert.Contains("\"RemoteHost Score: 0\"", GameHarness.Screen);
+                Assert.Contains("\"" + me + " Score: 0     Pot = 0\"", GameHarness.Screen);
+
+                // The in-game menu and Return to Game leave the network game running.
+                GameHarness.Press(Keys.Escape);
+                Assert.True(game.MenuManager.ShowMenu);
+                GameHarness.Press(Keys.Enter);
+                Assert.False(game.MenuManager.ShowMenu);
+                Assert.Equal(BlockBUSTERGame.NetStatus.InGame, game.GameNetStatus);
 
                 remote.Dispose();
                 remote = null;
@@ -89,7 +101,8 @@ namespace BlockBUSTER.Tests
 
         /// <summary>
         /// No menu item leads to the NetworkSelection screen, so the caller opens it from the main
-        /// menu; Down moves from the unset item to the item given (1 = Create Xbox LIVE Session).
+        /// menu; Down moves from the item shown (at first none) by the count given (from none,
+        /// 1 = Create Xbox LIVE Session).
         /// </summary>
         static void ChooseOnNetworkSelection(BlockBUSTERGame game, int downs)
         {

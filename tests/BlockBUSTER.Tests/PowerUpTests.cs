@@ -112,6 +112,32 @@ namespace BlockBUSTER.Tests
             DropOnPaddle(game, PU.Bomb);
             Assert.Contains("cue CaughtBomb", GameHarness.Screen);
             Assert.Equal(shield, game.ActiveLevel.CurrentLevel.shieldstrength);
+
+            // A shared effect caught by player 2 takes the first slot, ending player 1's own effect.
+            DropOnPaddle(game, PU.Cannon);
+            game.PowerUps.Add(PU.Hacker, Matrix.Identity, ref game.ActivePaddlePlayer2);
+            Assert.False(paddle.CannonPU);
+            Assert.Equal(0.7f, paddle.paddlezoom);
+        }
+
+        [Fact]
+        public void AShockWaveBallSplitsOffThePaddleIntoTwoBallsOfTheSizeTheDifficultyGives()
+        {
+            BlockBUSTERGame game = GameHarness.StartTraining(2, 2); // Hard: balls drawn at 0.8
+            GameHarness.Serve();
+            Ball ball = game.ActiveBall;
+            float size = ball.GetBallScale(ball.FirstBall);
+            DropOnPaddle(game, PU.ShockWave);
+
+            Ball.sActiveBall first = ball.lActiveBalls[0];
+            first.BallPosition = game.ActivePaddle.RenderLocation.Translation + new Vector3(0, 1.2f, 0);
+            first.BallDirection = new Vector3(1, -3, 1);
+            ball.lActiveBalls[0] = first;
+            FramesUntil(() => ball.lActiveBalls.Count == 2, 60);
+
+            Assert.Equal(2, ball.lActiveBalls.Count);
+            Assert.Equal(size * 0.85f, ball.GetBallScale(ball.lActiveBalls[0]), 4);
+            Assert.Equal(size * 0.85f, ball.GetBallScale(ball.lActiveBalls[1]), 4);
         }
 
         [Fact]
@@ -120,9 +146,9 @@ namespace BlockBUSTER.Tests
             BlockBUSTERGame game = GameHarness.StartTraining(0, 2);
             Paddle paddle = game.ActivePaddlePlayer1;
 
-            // Timers count the 16 whole milliseconds of each 1/60 s frame: 20 s is 1250 frames.
+            // Timers count game time: 20 s is 1200 frames of 1/60 s.
             DropOnPaddle(game, PU.Cannon);
-            GameHarness.Frames(1200);
+            GameHarness.Frames(1150);
             Assert.True(paddle.CannonPU);
             Assert.Contains("Yellow \"01\"", GameHarness.Screen);
             Assert.Contains("Yellow \"Cannon\"", GameHarness.Screen);
@@ -134,7 +160,7 @@ namespace BlockBUSTER.Tests
             GameHarness.Frames(600);
             DropOnPaddle(game, PU.Magnification);
             Assert.Contains("Yellow \"21\"", GameHarness.Screen); // 20000 ms again, shown rounded up
-            GameHarness.Frames(1200);
+            GameHarness.Frames(1150);
             Assert.Equal(2.0f, game.ActiveBall.ballzoom);
             GameHarness.Frames(60);
             Assert.Equal(1.0f, game.ActiveBall.ballzoom);
@@ -215,6 +241,22 @@ namespace BlockBUSTER.Tests
             Assert.Contains("cue EMP", screens);
             Assert.Contains("texture BigExplosion", screens);
             Assert.Empty(game.FallingEffectsManager.Effects);
+
+            // Below 10 frames a second a falling block still smokes, every frame.
+            level.CurrentLevel.TimeTillNextDisable = 0;
+            level.HitBlock(ref level.CurrentLevel.aBlockLevel[0, 2, 4], 10);
+            game.TargetElapsedTime = System.TimeSpan.FromMilliseconds(200);
+            try
+            {
+                GameHarness.Frames(10);
+                Assert.True(FpsCounter.Fps < 10);
+                Assert.Contains("texture blockparticle", GameHarness.Screen);
+            }
+            finally
+            {
+                game.TargetElapsedTime = System.TimeSpan.FromTicks(166667);
+                GameHarness.Frames(70); // the next test's game starts at 60 fps again
+            }
         }
 
         [Fact]

@@ -611,6 +611,7 @@ namespace BlockBUSTER.Game
                     {
                         if (thisBall.BallDirection.Y > 0)
                         {
+                            paddleXchange = 0; paddleZchange = 0;
                             switch (currquadrant)
                             {
                                 case Ball.Quadrants.Front:
@@ -638,9 +639,6 @@ namespace BlockBUSTER.Game
                                         ((Program.myGame.InputManager.PaddleMove.X < 0) && (thisBall.BallDirection.Z <0))) paddleZchange = -1f;
                                     break;
                             }
-                            // These flags are declared outside the ball loop and never cleared.
-                            // Once set in a frame, they also reverse the balls handled after this
-                            // one.
                             if (paddleXchange < 0)
                             {
                                 thisBall.BallDirection.X = thisBall.BallDirection.X * -1f;
@@ -716,9 +714,9 @@ namespace BlockBUSTER.Game
 
                     Program.myGame.ActiveLevel.CurrentLevel.WallHitIndicator[3] = 5;
                 }
-                if (thisBall.BallPosition.Y > Program.myGame.ActiveLevel.getYmax() + ((vMinBB.Z * GetBallScale (thisBall)) + LevelManager.arenadelta))
+                if (thisBall.BallPosition.Y > Program.myGame.ActiveLevel.getYmax() + ((vMinBB.Y * GetBallScale (thisBall)) + LevelManager.arenadelta))
                 {
-                    thisBall.BallPosition.Y = Program.myGame.ActiveLevel.getYmax() + ((vMinBB.Z * GetBallScale (thisBall)) + LevelManager.arenadelta);
+                    thisBall.BallPosition.Y = Program.myGame.ActiveLevel.getYmax() + ((vMinBB.Y * GetBallScale (thisBall)) + LevelManager.arenadelta);
                     thisBall.BallDirection.Y = thisBall.BallDirection.Y * -1;
                     Sound.Play(Sound.Sounds.PlasmaShoot);
 
@@ -762,11 +760,12 @@ namespace BlockBUSTER.Game
                     }
                     else
                     {
-                        // When this returns true, the whole ball set is rebuilt by ReInit. This
-                        // ball's copy is still added to the new list at the end of the loop.
+                        // When this returns true, the whole ball set is rebuilt by ReInit, and the
+                        // update ends so the new list is kept.
                         if (Program.myGame.ActiveLevel.ApplyShieldDamage(thisBall.ballStrength * ballenergizer))
                         {
                             ReInit();
+                            return;
                         }
                         else
                         {
@@ -860,7 +859,7 @@ namespace BlockBUSTER.Game
                                 // Count, so it is moved and copied to NewlActiveBalls later in
                                 // this same frame. Example: parent strength 4 gives the child 2,
                                 // then the parent drops to 2, while both shrink by 0.85.
-                                CreateNewBall(thisBall.BallPosition, balldir, GetBallScale(thisBall), thisBall.ballStrength, shockwavescalefactor, bCurrentSpeedIsFast);
+                                CreateNewBall(thisBall.BallPosition, balldir, thisBall.fBallScale, thisBall.ballStrength, shockwavescalefactor, bCurrentSpeedIsFast);
                                 thisBall.fBallScale = thisBall.fBallScale * shockwavescalefactor;
                                 thisBall.ballStrength = thisBall.ballStrength * 0.5f;
                             }

@@ -170,8 +170,8 @@ namespace BlockBUSTER.Game
                     particlepos.Y += blocksize;
 
                     // One puff every Fps/10 frames, about ten per second: at 60 fps, every 6th
-                    // frame. Fps must be at least 10, or the modulo divides by zero.
-                    if (FpsCounter.CurrentFrame % (FpsCounter.Fps / 10) == 0)
+                    // frame. Below 10 fps, every frame.
+                    if (FpsCounter.CurrentFrame % System.Math.Max(1, FpsCounter.Fps / 10) == 0)
                         Program.myGame.ParticleManager.AddParticle(Particle.ParticleTypes.Smoke,
                             "blockparticle", particlepos, 1.0f, Color.WhiteSmoke, 255, blocksize);
 

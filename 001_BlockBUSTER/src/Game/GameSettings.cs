@@ -167,6 +167,7 @@ namespace BlockBUSTER.Game
                     }
                     else
                     {
+                        storageContainer.Dispose();
                         Program.myGame.StorageDeviceStatus = BlockBUSTERGame.eXMLStorageDevices.notchosen;
                         Program.myGame.storagedevice = null;
                         xmlsavedstatus = eScoresSaved.NotSaved;
@@ -175,14 +176,17 @@ namespace BlockBUSTER.Game
                 }
                 catch
                 {
+                    if (filestream != null) filestream.Close();
+                    if (storageContainer != null) storageContainer.Dispose();
                     Program.myGame.StorageDeviceStatus = BlockBUSTERGame.eXMLStorageDevices.notchosen;
                     Program.myGame.storagedevice = null;
                     xmlsavedstatus = eScoresSaved.NotSaved;
                 }
 
             }
-            else
+            else if (xmlsavedstatus != eScoresSaved.choosingdevice)
             {
+                // A selector still showing is left to finish on a later call.
                 if (saveresult == null)
                 {
                     Program.myGame.StorageDeviceStatus = BlockBUSTERGame.eXMLStorageDevices.notchosen;
@@ -333,6 +337,7 @@ namespace BlockBUSTER.Game
                         }
                         else
                         {
+                            storageContainer.Dispose();
                             Program.myGame.StorageDeviceStatus = BlockBUSTERGame.eXMLStorageDevices.notchosen;
                             Program.myGame.storagedevice = null;
                             xmlloadedstatus = eXMLFileLoaded.NotLoaded;
@@ -342,6 +347,8 @@ namespace BlockBUSTER.Game
                     }
                     catch
                     {
+                        if (filestream != null) filestream.Close();
+                        if (storageContainer != null) storageContainer.Dispose();
                         Program.myGame.StorageDeviceStatus = BlockBUSTERGame.eXMLStorageDevices.notchosen;
                         Program.myGame.storagedevice = null;
                         xmlloadedstatus = eXMLFileLoaded.NotLoaded;

@@ -133,7 +133,7 @@ namespace BlockBUSTER.Game
         }
         public sLevel CurrentLevel;
         public sBlockMaster[] aBlockMaster;
-        public Vector3 MaxShake;
+        public Vector3 MaxShake = new Vector3(0.1f, 0.1f, 0.1f);
 
         public LevelManager(BaseGame game) : base(game)
         {
@@ -169,8 +169,8 @@ namespace BlockBUSTER.Game
             // cooldown starts again.
             CurrentLevel.PowerUpcount = CurrentLevel.MaxActivePowerUps;
             Program.myGame.ActiveLevel.CurrentLevel.DisableCount = 0;
-            // MaxShake is first set here, after InitLevel has already built the formation. Blocks
-            // built during the constructor get zero shake amplitude.
+            // MaxShake starts at the same 0.1 per axis, so the formation InitLevel has just built
+            // shakes on the first level too.
             MaxShake.X = 0.1f;
             MaxShake.Y = 0.1f;
             MaxShake.Z = 0.1f;
@@ -457,10 +457,9 @@ namespace BlockBUSTER.Game
             CurrentLevel.DisableFallAccel = mylevel.disablefallaccel;
             CurrentLevel.SkyRotation = mylevel.skyrotation;
             CurrentLevel.isAttacking = false;
-            // MinTimeBeforeAttack is read from the level file only further down, so at this point
-            // it still holds the previous level's value. A zero here disables attacks in
-            // ShipAttack.
-            CurrentLevel.TimeTillNextAttack     = CurrentLevel.MinTimeBeforeAttack + RandomHelper.GetRandomInt(5) * 5000;
+            // The attack timer starts from this level's minimum from the file. A zero minimum
+            // disables attacks in ShipAttack.
+            CurrentLevel.TimeTillNextAttack     = mylevel.mintimebeforeattack + RandomHelper.GetRandomInt(5) * 5000;
             CurrentLevel.TimeTillNextDisable = CurrentLevel.MinTimeBeforeDisable + RandomHelper.GetRandomInt(5) * 5000;
             CurrentLevel.TimeTillNextPowerUp = CurrentLevel.MinTimeBeforePowerUp;
             CurrentLevel.PowerUpcount = CurrentLevel.MaxActivePowerUps;

@@ -249,8 +249,9 @@ namespace BlockBUSTER.Game
                 particle.Position.X += particle.Direction.X * 80f / FpsCounter.Fps;
                 particle.Position.Y += particle.Direction.Y * 80f / FpsCounter.Fps;
                 particle.Position.Z += particle.Direction.Z * 80f / FpsCounter.Fps;
-                // Smoke grows 4% about ten times a second, once every Fps/10 frames.
-                if (particle.ParticleType == ParticleTypes.Smoke && FpsCounter.CurrentFrame % (FpsCounter.Fps / 10) == 0)
+                // Smoke grows 4% about ten times a second, once every Fps/10 frames (every frame
+                // below 10 fps).
+                if (particle.ParticleType == ParticleTypes.Smoke && FpsCounter.CurrentFrame % Math.Max(1, FpsCounter.Fps / 10) == 0)
                 {
                     particle.Scale *= 1.04f;
                 }

@@ -235,6 +235,9 @@ namespace BlockBUSTER.Game
 
             // Should be able to keep only one of each PU
             Cleanup(poweruptype, ref player);
+            // A shared effect goes into the first slot, so player 1's effect there is undone too.
+            if (player.PlayerId != 1 && poweruptype >= ePowerTypes.Adrenalin && poweruptype <= ePowerTypes.Energizer)
+                Cleanup(poweruptype, ref Program.myGame.ActivePaddlePlayer1);
 
             mypowerup.active = false;
             Sounds.Sound.Play(Sounds.Sound.Sounds.CaughtPowerUp);
@@ -379,8 +382,8 @@ namespace BlockBUSTER.Game
             if (mypowerup.active)
             {
                 // Shared effects (PlayerId 0) and player 1 effects both go into the first slot, so
-                // a shared effect replaces whatever player 1 held. Player 2 effects go to the
-                // second slot.
+                // a shared effect replaces whatever player 1 held (Cleanup has undone it). Player 2
+                // effects go to the second slot.
                 if (mypowerup.PlayerId == 0)
                     ActivePowerUp1 = mypowerup;
                 else if (mypowerup.PlayerId == 1)
@@ -410,10 +413,11 @@ namespace BlockBUSTER.Game
             sPowerUps current;
 
             // Catching the type already held by the same paddle returns early, so the running
-            // effect is not reset before Add overwrites it with a fresh full duration.
-            if (player.PlayerId == 1 && ActivePowerUp1.PowerUpType == newtype)
+            // effect is not reset before Add overwrites it with a fresh full duration. NONE never
+            // returns here, so ReInit always reaches the full reset below.
+            if (player.PlayerId == 1 && ActivePowerUp1.PowerUpType == newtype && newtype != ePowerTypes.NONE)
                 return;
-            else if (player.PlayerId == 2 && ActivePowerUp2.PowerUpType == newtype)
+            else if (player.PlayerId == 2 && ActivePowerUp2.PowerUpType == newtype && newtype != ePowerTypes.NONE)
                 return;
 
             // Any player id other than 1, including 0, reads the second slot here.
@@ -635,10 +639,7 @@ namespace BlockBUSTER.Game
                 switch (ActivePowerUp.PowerUpType)
                 {
                     case ePowerTypes.ShockWave:
-                        // ElapsedGameTime.Milliseconds is only the millisecond part of the elapsed
-                        // span, so a frame that takes a second or more loses its whole seconds
-                        // from this count.
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.GetPaddle(ActivePowerUp.PlayerId).ShockWavePU = false;
@@ -648,7 +649,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Cannon:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.GetPaddle(ActivePowerUp.PlayerId).CannonPU = false;
@@ -658,7 +659,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Spinner:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.rotCamera.SpinnerPU = false;
@@ -668,7 +669,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Jammer:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.GetPaddle(ActivePowerUp.PlayerId).JammerPU = false;
@@ -678,7 +679,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Disrupter:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.GetPaddle(ActivePowerUp.PlayerId).DisrupterPU = false;
@@ -688,7 +689,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Adrenalin:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.ActivePaddlePlayer1.PaddleBoost = 1.0f;
@@ -700,7 +701,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Inhibitors:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.ActivePaddlePlayer1.PaddleBoost = 1.0f;
@@ -712,7 +713,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Magnification:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.ActivePaddlePlayer1.PaddleZoom = 1.0f;
@@ -724,7 +725,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Hacker:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.ActivePaddlePlayer1.PaddleZoom = 1.0f;
@@ -736,7 +737,7 @@ namespace BlockBUSTER.Game
                         break;
 
                     case ePowerTypes.Energizer:
-                        ActivePowerUp.duration -= gameTime.ElapsedGameTime.Milliseconds;
+                        ActivePowerUp.duration -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                         if (ActivePowerUp.duration <= 0.0f)
                         {
                             Program.myGame.ActiveBall.BallEnergizer = 1.0f;

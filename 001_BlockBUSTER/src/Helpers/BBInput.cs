@@ -275,7 +275,6 @@ namespace BlockBUSTER.Helpers
             MouseMenuBack = "Right";
             KeyMenuBack = Keys.Back;
 
-            // Both ToggleFPS bindings are set, but Update never assigns ToggleFPSJustPressed.
             PadFPS = "LeftShoulder+Y";
             MouseFPS = "Left+Right";
             KeyFPS = Keys.F1;
@@ -416,6 +415,10 @@ namespace BlockBUSTER.Helpers
 
                     // This is a level, not an edge. It stays true every frame the button is held.
                     DisrupterActivateJustPressed = GetButtonState(PlayerPadNo, PadDisrupter) == ButtonState.Pressed || keyboardState.IsKeyDown(KeyDisrupter) || GetMouseState(MouseDisrupter) == ButtonState.Pressed;
+
+                    ToggleFPSJustPressed = (GetButtonState(PlayerPadNo, PadFPS) == ButtonState.Pressed && GetLastButtonState(PlayerPadNo, PadFPS) == ButtonState.Released)
+                    || (keyboardState.IsKeyDown(KeyFPS) && !keysPressedLastFrame.Contains(KeyFPS))
+                    || (GetMouseState(MouseFPS) == ButtonState.Pressed && GetLastMouseState(MouseFPS) == ButtonState.Released);
 
                     PauseJustPressed = (GetButtonState(PlayerPadNo, PadPause) == ButtonState.Pressed && GetLastButtonState(PlayerPadNo, PadPause) == ButtonState.Released)
                     || (keyboardState.IsKeyDown(KeyPause) && !keysPressedLastFrame.Contains(KeyPause))

@@ -14,9 +14,11 @@ namespace BlockBUSTER.Shaders
     class SimpleShader
     {
         Effect effect;
+        VertexDeclaration vertexDeclaration;
         public SimpleShader()
         {
             effect = BaseGame.Content.Load<Effect>(Path.Combine(Directories.ContentDirectory, "SimpleShader"));
+            vertexDeclaration = new VertexDeclaration(BaseGame.Device, VertexPositionNormalTexture.VertexElements);
         }
 
         public void RenderModel(Microsoft.Xna.Framework.Graphics.Model someModel, Graphics.Texture texture)
@@ -34,7 +36,7 @@ namespace BlockBUSTER.Shaders
             effect.Parameters["diffuseColor"].SetValue(Microsoft.Xna.Framework.Graphics.Color.Orange.ToVector4());
             effect.Parameters["specularColor"].SetValue(Microsoft.Xna.Framework.Graphics.Color.Orchid.ToVector4());
             // Model vertices must match the position, normal and texture layout declared here.
-            BaseGame.Device.VertexDeclaration = new VertexDeclaration(BaseGame.Device,VertexPositionNormalTexture.VertexElements);
+            BaseGame.Device.VertexDeclaration = vertexDeclaration;
             effect.CurrentTechnique = effect.Techniques["SpecularPerPixel"];
             effect.Begin();
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)

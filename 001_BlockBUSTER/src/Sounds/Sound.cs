@@ -59,7 +59,7 @@ namespace BlockBUSTER.Sounds
         static Sound()
         {
             // Any exception while loading is logged. soundBank then stays null, which makes every
-            // Play call a no-op.
+            // Play, StartMusic and StopMusic call a no-op.
             try
             {
                 string songDir = Directories.SoundsDirectory;
@@ -157,6 +157,9 @@ namespace BlockBUSTER.Sounds
 
         public static void StartMusic()
         {
+            if (soundBank == null)
+                return;
+
             // The volume is set before the cue starts.
             musicCategory.SetVolume((float)musicvolume);
             Play(Sounds.GameMusic);
@@ -165,6 +168,9 @@ namespace BlockBUSTER.Sounds
 
         public static void StopMusic()
         {
+            if (soundBank == null)
+                return;
+
             musicCategory.Stop(AudioStopOptions.Immediate);
         }
 

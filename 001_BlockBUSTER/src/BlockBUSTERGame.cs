@@ -832,6 +832,7 @@ namespace BlockBUSTER
             // the SignedIn handler.
             if (Gamer.SignedInGamers.Count == 0)
             {
+                SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(newGamerSignedIn);
                 SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(newGamerSignedIn);
                 GameNetStatus = NetStatus.WaitingForSignIn;
                 if (!Guide.IsVisible)
@@ -2173,6 +2174,7 @@ namespace BlockBUSTER
             int counter = 0;
             HighScores topscores = new HighScores();
             FileStream highscorestream = null;
+            StorageContainer storageContainer = null;
 
             ScoresLoadMaster leaderboardscore;
 
@@ -2225,7 +2227,7 @@ namespace BlockBUSTER
                 try
                 {
                     StorageDeviceStatus = eXMLStorageDevices.chosen;
-                    StorageContainer storageContainer = storagedevice.OpenContainer("BBusterGame");
+                    storageContainer = storagedevice.OpenContainer("BBusterGame");
                     highscoresfilename = Path.Combine(storageContainer.Path, "HighScoresEMH.xml");
 
                     if (storagedevice.IsConnected)
@@ -2291,6 +2293,7 @@ namespace BlockBUSTER
                     {
                         // A disconnected device, or any failure here, is dropped and the status
                         // reset, so the selector is offered again.
+                        storageContainer.Dispose();
                         StorageDeviceStatus = eXMLStorageDevices.notchosen;
                         storagedevice = null;
                         highscoresloaded = eXMLFileLoaded.NotLoaded;
@@ -2298,6 +2301,8 @@ namespace BlockBUSTER
                 }
                 catch
                 {
+                    if (highscorestream != null) highscorestream.Close();
+                    if (storageContainer != null) storageContainer.Dispose();
                     StorageDeviceStatus = eXMLStorageDevices.notchosen;
                     storagedevice = null;
                     highscoresloaded = eXMLFileLoaded.NotLoaded;

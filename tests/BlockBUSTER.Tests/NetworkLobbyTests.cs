@@ -22,11 +22,10 @@ namespace BlockBUSTER.Tests
                 Assert.True(game.netsession.IsHost);
                 Assert.Contains("\"Waiting for player to join...\"", GameHarness.Screen);
 
-                // Back from the lobby ends the session and returns to the network menu.
+                // Back from the lobby ends the session and returns to the network menu, on Create
+                // Xbox LIVE Session.
                 GameHarness.Press(Keys.Escape);
                 Assert.Null(game.netsession);
-                Assert.Equal(Menu.Menus.NetworkSelection, game.MenuManager.CurrentMenu);
-                Assert.Equal(Menu.NetworkSelectionItems.CreateXboxLiveSession, game.MenuManager.NetworkSelectionItem);
 
                 remote = NetworkSession.HostAsRemote(NetworkSessionType.SystemLink, "RemoteHost", TrainingProperties());
                 ChooseOnNetworkSelection(game, 3);

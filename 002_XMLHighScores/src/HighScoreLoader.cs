@@ -29,11 +29,11 @@ namespace XMLHighScores
         /// </summary>
         protected override HighScores Read(ContentReader input, HighScores existingInstance)
         {
-            HighScores Entry = new HighScores();
-            Entry.numscores = input.ReadInt32();
+            HighScores highScores = new HighScores();
+            highScores.numscores = input.ReadInt32();
             // numscores is taken as stored and never checked against scores.Count.
-            Entry.scores = input.ReadObject<List<ScoresLoadMaster>>();
-            return Entry;
+            highScores.scores = input.ReadObject<List<ScoresLoadMaster>>();
+            return highScores;
         }
     }
 

@@ -517,9 +517,9 @@ namespace BlockBUSTER.Helpers
         /// <summary>
         /// Any value outside 1 to 4, including the unclaimed 0, falls back to PlayerIndex.One.
         /// </summary>
-        public PlayerIndex GetIndexForPlayerPadle(int _1stController)
+        public PlayerIndex GetIndexForPlayerPadle(int controllerNumber)
         {
-            switch (_1stController)
+            switch (controllerNumber)
             {
                 case 1: return PlayerIndex.One;
                 case 2: return PlayerIndex.Two;
@@ -538,8 +538,7 @@ namespace BlockBUSTER.Helpers
             switch (cmd)
             {
                 case "LeftStick":
-                    GamePadThumbSticks ThumbSticksL = gamePadState[Player].ThumbSticks;
-                    movement = ThumbSticksL.Left;
+                    movement = gamePadState[Player].ThumbSticks.Left;
                     break;
                 case "RightStick":
                     // Camera stick movement is ignored while the stick is clicked, so clicking the
@@ -548,15 +547,13 @@ namespace BlockBUSTER.Helpers
                         movement = Vector2.Zero;
                     else
                     {
-                        GamePadThumbSticks ThumbSticksR = gamePadState[Player].ThumbSticks;
-                        movement = ThumbSticksR.Right;
+                        movement = gamePadState[Player].ThumbSticks.Right;
                     }
                     break;
                 case "RightStick+Down":
                     if (gamePadState[Player].Buttons.RightStick == ButtonState.Pressed)
                     {
-                        GamePadThumbSticks ThumbSticksR = gamePadState[Player].ThumbSticks;
-                        movement = ThumbSticksR.Right;
+                        movement = gamePadState[Player].ThumbSticks.Right;
                     }
                     else
                         movement = Vector2.Zero;

@@ -14,8 +14,7 @@ namespace BlockBUSTER.Helpers
             // The result is an angle in radians only for unit vectors; a dot product outside -1..1
             // makes Acos return NaN.
             float dotproduct = Vector3.Dot(vec1, vec2);
-            float angle = (float)(System.Math.Acos(dotproduct));
-            return angle;
+            return (float)System.Math.Acos(dotproduct);
         }
 
         ///<summary>
@@ -40,9 +39,7 @@ namespace BlockBUSTER.Helpers
             // Positive when the point lies behind the plane, against the normal. Point (0,0,0),
             // plane (0,2,0), normal (0,1,0) gives 2. It is a true distance only for a unit normal.
             Vector3 v = planePosition - point;
-            float dot = Vector3.Dot(planeNormal, v);
-
-            return dot;
+            return Vector3.Dot(planeNormal, v);
         }
 
     }

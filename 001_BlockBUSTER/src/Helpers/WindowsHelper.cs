@@ -14,9 +14,7 @@ namespace BlockBUSTER.Helpers
         /// </summary>
         public static string GetDefaultPlayerName()
         {
-            string path = "Player";
-
-            return path;
+            return "Player";
         }
     }
 }

@@ -31,7 +31,7 @@ namespace BlockBUSTER.Shaders
             effect.Parameters["world"].SetValue(BaseGame.WorldMatrix);
             effect.Parameters["viewInverse"].SetValue(BaseGame.InverseViewMatrix);
             effect.Parameters["lightDir"].SetValue(BaseGame.LightDirection);
-            effect.Parameters["diffuseTexture"].SetValue((Microsoft.Xna.Framework.Graphics.Texture)texture.XnaTexture);
+            effect.Parameters["diffuseTexture"].SetValue(texture.XnaTexture);
             effect.Parameters["ambientColor"].SetValue(Microsoft.Xna.Framework.Graphics.Color.Blue.ToVector4());
             effect.Parameters["diffuseColor"].SetValue(Microsoft.Xna.Framework.Graphics.Color.Orange.ToVector4());
             effect.Parameters["specularColor"].SetValue(Microsoft.Xna.Framework.Graphics.Color.Orchid.ToVector4());

@@ -114,7 +114,7 @@ namespace BlockBUSTER.Sounds
                 // Changing the volume stops the music immediately and starts the cue again, so
                 // playback restarts from the beginning.
                 StopMusic();
-                musicvolume = (float)value;
+                musicvolume = value;
                 StartMusic();
             }
         }
@@ -161,7 +161,7 @@ namespace BlockBUSTER.Sounds
                 return;
 
             // The volume is set before the cue starts.
-            musicCategory.SetVolume((float)musicvolume);
+            musicCategory.SetVolume(musicvolume);
             Play(Sounds.GameMusic);
         }
 

@@ -148,17 +148,17 @@ namespace BlockBUSTER.Game
         /// </summary>
         private void CreateNewBall(Vector3 ballpos, Vector3 balldir, float parentscale, float parentstrength, float scale, bool fastball)
         {
-            sActiveBall test = new sActiveBall();
-            test.mBallWorldMatrix = Matrix.Identity;
-            test.fBallScale = parentscale * scale;
-            test.ballStrength = parentstrength * 0.5f;
-            test.OK2HitBlock = false;
-            test.bCurrentSpeedIsFast = fastball;
-            test.active = true;
-            test.bBalljammed = 0;
-            test.BallPosition = ballpos;
-            test.BallDirection = balldir;
-            lActiveBalls.Add(test);
+            sActiveBall newBall = new sActiveBall();
+            newBall.mBallWorldMatrix = Matrix.Identity;
+            newBall.fBallScale = parentscale * scale;
+            newBall.ballStrength = parentstrength * 0.5f;
+            newBall.OK2HitBlock = false;
+            newBall.bCurrentSpeedIsFast = fastball;
+            newBall.active = true;
+            newBall.bBalljammed = 0;
+            newBall.BallPosition = ballpos;
+            newBall.BallDirection = balldir;
+            lActiveBalls.Add(newBall);
             TotalBalls++;
         }
 
@@ -950,17 +950,17 @@ namespace BlockBUSTER.Game
                                 {
                                     timesincelastblockhit = 0;
                                     //release a random power-up
-                                    PowerUpManager.ePowerTypes test;
+                                    PowerUpManager.ePowerTypes powerUpType;
                                     switch (RandomHelper.GetRandomInt(4))
                                     {
                                         case 0:
-                                        default: test = PowerUpManager.ePowerTypes.Cannon; break;
-                                        case 1: test = PowerUpManager.ePowerTypes.Jammer; break;
-                                        case 2: test = PowerUpManager.ePowerTypes.Disrupter; break;
-                                        case 3: test = PowerUpManager.ePowerTypes.Magnification; break;
+                                        default: powerUpType = PowerUpManager.ePowerTypes.Cannon; break;
+                                        case 1: powerUpType = PowerUpManager.ePowerTypes.Jammer; break;
+                                        case 2: powerUpType = PowerUpManager.ePowerTypes.Disrupter; break;
+                                        case 3: powerUpType = PowerUpManager.ePowerTypes.Magnification; break;
  
                                     }
-                                    Program.myGame.PowerUps.ReleasePU(test, Matrix.Identity); //new PU arrival location
+                                    Program.myGame.PowerUps.ReleasePU(powerUpType, Matrix.Identity); //new PU arrival location
                                 }
                             }
                         }

@@ -155,12 +155,12 @@ namespace BlockBUSTER.Game
                 foreach (ModelMeshPart part in mesh.MeshParts)
                 {
                     int stride = part.VertexStride;
-                    int num = part.NumVertices;
+                    int vertexCount = part.NumVertices;
                     VertexDeclaration decl = part.VertexDeclaration;
 
                     // The buffer is read from its start and sized from this part's stride and
                     // count. It is not offset to the part.
-                    byte[] vertexData = new byte[stride * num];
+                    byte[] vertexData = new byte[stride * vertexCount];
                     mesh.VertexBuffer.GetData<byte>(vertexData);
 
                     for (int vindex = 0; vindex < vertexData.Length; vindex += stride)
@@ -363,7 +363,6 @@ namespace BlockBUSTER.Game
 
         public override void Update(GameTime gameTime)
         {
-            Matrix ViewMatrix;
             Matrix InvertedViewMatrix;
             Matrix NewPaddleMatrix = PaddleRenderMatrix;
 
@@ -418,12 +417,10 @@ namespace BlockBUSTER.Game
                 reshootcounter = 0;
             }
 
-            ViewMatrix = BaseGame.InverseViewMatrix;
-
             // The translation is stripped from the inverse view, leaving only the camera's
             // orientation. The paddle position is then reapplied, so movement axes follow the
             // camera while the paddle stays where it is.
-            InvertedViewMatrix = ViewMatrix;
+            InvertedViewMatrix = BaseGame.InverseViewMatrix;
             InvertedViewMatrix.Translation = Vector3.Zero;
             InvertedViewMatrix = InvertedViewMatrix * Matrix.CreateTranslation(vPaddlePos);
             NewPaddleMatrix = InvertedViewMatrix;

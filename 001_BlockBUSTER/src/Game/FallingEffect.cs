@@ -135,7 +135,7 @@ namespace BlockBUSTER.Game
             FallingEffects vEf;
             Quaternion qRot;
             float vDot;
-            float Multi = 1.0f;
+            float remainingStrength = 1.0f;
 
             base.Update(gameTime);
 
@@ -212,14 +212,14 @@ namespace BlockBUSTER.Game
                 if (blockBB.Intersects(Program.myGame.ActivePaddle.paddleBB))
                 {
                     vEf.State = FallingState.Crashed;
-                    Multi =
+                    remainingStrength =
                         Program.myGame.ActiveLevel.HitBlock(ref cBlock, cBlock.CurrentStrength,
                                                             LevelManager.BlockHitSourceTypes.paddle);
                 }
 
-                // Multi is shared across the loop, so a non-positive HitBlock result skips this
-                // shield check for later entries in the same frame.
-                if (Multi > 0 && cBlock.BlockPos.Y < Program.myGame.ActiveLevel.getYmin() - LevelManager.arenadelta)
+                // remainingStrength is shared across the loop, so a non-positive HitBlock result
+                // skips this shield check for later entries in the same frame.
+                if (remainingStrength > 0 && cBlock.BlockPos.Y < Program.myGame.ActiveLevel.getYmin() - LevelManager.arenadelta)
                 {
                     vEf.State = FallingState.Crashed;
                     Program.myGame.TimesObjectHitShield += 2;
@@ -227,7 +227,7 @@ namespace BlockBUSTER.Game
                     // false.
                     if (!Program.myGame.ActiveLevel.ApplyShieldDamage
                              (Program.myGame.ActiveLevel.getBallStrength() * 4))
-                        Multi = Program.myGame.ActiveLevel.HitBlock(ref cBlock, cBlock.CurrentStrength,
+                        remainingStrength = Program.myGame.ActiveLevel.HitBlock(ref cBlock, cBlock.CurrentStrength,
                                                                     LevelManager.BlockHitSourceTypes.shield);
                 }
 

@@ -81,12 +81,12 @@ namespace BlockBUSTER.Game
             Particles = new List<Particless>();
         }
         
-        public void AddParticle(ParticleTypes vParticleType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int am)
+        public void AddParticle(ParticleTypes vParticleType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int vAlphaMax)
         {
-            AddParticle(vParticleType, vTexturename,  vPos, vScale, vColor, am, 0);
+            AddParticle(vParticleType, vTexturename,  vPos, vScale, vColor, vAlphaMax, 0);
         }
 
-        public void AddParticle(ParticleTypes vParticleType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int am, float size)
+        public void AddParticle(ParticleTypes vParticleType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int vAlphaMax, float size)
         {
             int amount = 0;
             Particless particle = new Particless();
@@ -101,7 +101,7 @@ namespace BlockBUSTER.Game
             particle.fadeValue = 0;
             particle.Position = vPos;
             particle.color = vColor;
-            particle.alphamax = am;
+            particle.alphamax = vAlphaMax;
             particle.currFrame = 0;
             particle.currFrametime = (int)BaseGame.TotalTimeMs;
             particle.rotation = RandomHelper.GetRandomFloat(0, (float)(Math.PI));
@@ -267,7 +267,7 @@ namespace BlockBUSTER.Game
 
         public override void Draw(GameTime gameTime)
         {
-            float a;
+            float alpha;
             Color col;
             List<Particless> NewList = new List<Particless>();
 
@@ -286,18 +286,18 @@ namespace BlockBUSTER.Game
             {
                 particle = Particles[count];
                 // alphamax ends up as a byte alpha, so it is meant to lie within 0..255.
-                a = (float)particle.alphamax;
+                alpha = (float)particle.alphamax;
 
                 if (particle.TimeToFadeIn > particle.TimeAlive)
                 {
-                    a = (int)(((float)particle.alphamax) * (particle.TimeAlive / particle.TimeToFadeIn));
+                    alpha = (int)(((float)particle.alphamax) * (particle.TimeAlive / particle.TimeToFadeIn));
                 }
                 else if (particle.TimeToLive < particle.TimeToFadeOut)
                 {
-                    a = (int)(((float)particle.alphamax) * (particle.TimeToLive / particle.TimeToFadeOut));
+                    alpha = (int)(((float)particle.alphamax) * (particle.TimeToLive / particle.TimeToFadeOut));
                 }
 
-                col = ColorHelper.FromArgb((byte)a, particle.color);
+                col = ColorHelper.FromArgb((byte)alpha, particle.color);
 
                 if (!Program.myGame.Pause)
                 {

@@ -51,7 +51,7 @@ namespace BlockBUSTER.Game
             Projectiles = new List<sProjectile>();
         }
         internal Graphics.Texture tPulseBlast;
-        public void AddProjectile(ProjectileTypes vProjectileType, Matrix vPos, float vspeed, float vScale, Microsoft.Xna.Framework.Graphics.Color vColor, int am, float vstrength)
+        public void AddProjectile(ProjectileTypes vProjectileType, Matrix vPos, float vspeed, float vScale, Microsoft.Xna.Framework.Graphics.Color vColor, int vAlphaMax, float vstrength)
         {
             sProjectile Proj = new sProjectile();
             // The counter is static, so ids are shared across instances and the first shot gets id
@@ -70,7 +70,7 @@ namespace BlockBUSTER.Game
             Proj.Position = vPos;
             Proj.Scale = vScale;
             Proj.color = vColor;
-            Proj.alphamax = am;
+            Proj.alphamax = vAlphaMax;
             Proj.strength = vstrength;
             switch (vProjectileType)
             {
@@ -123,39 +123,39 @@ namespace BlockBUSTER.Game
                     for (int y = 0; y < Program.myGame.ActiveLevel.CurrentLevel.NumBlocksHigh; y++)
                         for (int x = 0; x < Program.myGame.ActiveLevel.CurrentLevel.NumBlocksDeep; x++)
                         {
-                            LevelManager.sBlockLevel myLevel = Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x];
-                            if (myLevel.active)
+                            LevelManager.sBlockLevel block = Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x];
+                            if (block.active)
                             {
                                 // The translation is BlockPos itself. Corners are the master's
                                 // dimensions scaled and then offset: min X -1, scale 0.5 and
                                 // BlockPos X 10 give 9.5.
-                                Matrix WorldMatrix = Matrix.Identity * Matrix.CreateScale(Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale) * Matrix.CreateTranslation(myLevel.BlockPos);
-                                vector3Min = Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].MinDimensions;        // the lowest 'corner'
-                                vector3Min.X = vector3Min.X * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.X;
-                                vector3Min.Y = vector3Min.Y * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.Y;
-                                vector3Min.Z = vector3Min.Z * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.Z;
-                                vector3Max = Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].MaxDimensions;       // the highest 'corner'
-                                vector3Max.X = vector3Max.X * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.X;
-                                vector3Max.Y = vector3Max.Y * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.Y;
-                                vector3Max.Z = vector3Max.Z * Program.myGame.ActiveLevel.aBlockMaster[myLevel.BlockId].fBlockScale + WorldMatrix.Translation.Z;
+                                Matrix WorldMatrix = Matrix.Identity * Matrix.CreateScale(Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale) * Matrix.CreateTranslation(block.BlockPos);
+                                vector3Min = Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].MinDimensions;        // the lowest 'corner'
+                                vector3Min.X = vector3Min.X * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.X;
+                                vector3Min.Y = vector3Min.Y * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.Y;
+                                vector3Min.Z = vector3Min.Z * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.Z;
+                                vector3Max = Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].MaxDimensions;       // the highest 'corner'
+                                vector3Max.X = vector3Max.X * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.X;
+                                vector3Max.Y = vector3Max.Y * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.Y;
+                                vector3Max.Z = vector3Max.Z * Program.myGame.ActiveLevel.aBlockMaster[block.BlockId].fBlockScale + WorldMatrix.Translation.Z;
 
                                 BoundingBox boxBlockBB = new BoundingBox(vector3Min, vector3Max);
                                 // A shot hits at most one block per frame.
                                 if (Proj.pbb.Intersects(boxBlockBB) && !didhit)
                                 {
                                     didhit = true;
-                                    // myLevel is a copy. HitBlock changes it by ref, and storing
+                                    // block is a copy. HitBlock changes it by ref, and storing
                                     // it back in the array keeps those changes.
-                                    if ((Program.myGame.ActiveLevel.HitBlock(ref myLevel, Proj.strength) > 0.0f))
+                                    if ((Program.myGame.ActiveLevel.HitBlock(ref block, Proj.strength) > 0.0f))
                                     {
-                                        Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = myLevel;
+                                        Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = block;
                                     }
                                 }
                                 else
                                 {
-                                    Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = myLevel;
+                                    Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = block;
                                 }
-                                Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = myLevel;
+                                Program.myGame.ActiveLevel.CurrentLevel.aBlockLevel[z, y, x] = block;
                             }
                         }
 
@@ -170,7 +170,7 @@ namespace BlockBUSTER.Game
         static int nextid;
         public override void Draw(GameTime gameTime)
         {
-            float oa;
+            float alpha;
             Microsoft.Xna.Framework.Graphics.Color modifiedcol;
             List<sProjectile> newProjectiles = new List<sProjectile>();
             if (Program.myGame.Pause)
@@ -182,20 +182,20 @@ namespace BlockBUSTER.Game
             for (int i = 0; i < Projectiles.Count; i++)
             {
                 sProjectile Proj = Projectiles[i];
-                oa = Proj.alphamax;
+                alpha = Proj.alphamax;
                 // TimeAlive starts at 0 and only grows, so with TimeToFadeIn 0 this branch never
                 // runs and never divides by zero.
                 if (Proj.TimeToFadeIn > Proj.TimeAlive)
                 {
-                    oa = (int)(Proj.alphamax * (Proj.TimeAlive / Proj.TimeToFadeIn));
+                    alpha = (int)(Proj.alphamax * (Proj.TimeAlive / Proj.TimeToFadeIn));
                 }
                 else if (Proj.TimeToLive < Proj.TimeToFadeOut)
                 {
                     // Alpha falls linearly: alphamax 200 with 400 ms left gives 100.
-                    oa = (int)(Proj.alphamax * (Proj.TimeToLive / Proj.TimeToFadeOut));
+                    alpha = (int)(Proj.alphamax * (Proj.TimeToLive / Proj.TimeToFadeOut));
                 }
                 // The byte cast wraps any alphamax above 255.
-                modifiedcol = BlockBUSTER.Helpers.ColorHelper.FromArgb((byte)oa, Proj.color);
+                modifiedcol = BlockBUSTER.Helpers.ColorHelper.FromArgb((byte)alpha, Proj.color);
                 Graphics.Billboard.Render(Proj.tToRender.XnaTexture, Graphics.Billboard.BlendMode.NormalAlphaBlending, Proj.Position.Translation, Proj.Scale, 0, modifiedcol, Graphics.Billboard.BBType.Normal);
                 // Lifetime ticks here, under Draw's pause checks, which leave out IsActive.
                 // Milliseconds is the 0–999 part of the elapsed time, not its total.

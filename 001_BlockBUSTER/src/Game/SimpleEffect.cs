@@ -84,7 +84,7 @@ namespace BlockBUSTER.Game
             tDisable = new AnimatedTexture("disable");
         }
 
-        public void Add(EffectTypes vEffectType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int am,Color partColor)
+        public void Add(EffectTypes vEffectType, string vTexturename, Vector3 vPos, float vScale, Color vColor, int vAlphaMax,Color partColor)
         {
             SimpleEffects Effect=new SimpleEffects();
             Effect.EffectId = ++nextid;
@@ -112,7 +112,7 @@ namespace BlockBUSTER.Game
             Effect.Position = vPos;
             Effect.Scale = vScale;
             Effect.color = vColor;
-            Effect.alphamax = am;
+            Effect.alphamax = vAlphaMax;
             Effect.currFrame = 0;
             Effect.currFrametime = (int)BaseGame.TotalTimeMs;
             Effect.loops = false;
@@ -165,7 +165,7 @@ namespace BlockBUSTER.Game
         public override void Draw(GameTime gameTime)
         {
             float finalAlpha;
-            Color currAlpha;
+            Color fadedColor;
             List<SimpleEffects> tmpEffect = new List<SimpleEffects>();
             // Pause is not checked here. While paused, effects are still drawn, frozen on their
             // current frame and alpha.
@@ -189,11 +189,11 @@ namespace BlockBUSTER.Game
                     if (SFX.TimeToLive < SFX.TimeToFadeOut)
                         finalAlpha = (int)(SFX.alphamax * (SFX.TimeToLive / SFX.TimeToFadeOut));
                 // The value is cast to a byte, so alphamax is expected to lie within 0 to 255.
-                currAlpha = Helpers.ColorHelper.FromArgb((byte)finalAlpha, SFX.color);
+                fadedColor = Helpers.ColorHelper.FromArgb((byte)finalAlpha, SFX.color);
 
                 BlockBUSTER.Graphics.Billboard.Render(SFX.tToRender.GetAnimatedTexture(SFX.currFrame),
                     BlockBUSTER.Graphics.Billboard.BlendMode.NormalAlphaBlending,
-                    SFX.Position, SFX.Scale, 0, currAlpha, BlockBUSTER.Graphics.Billboard.BBType.Normal);
+                    SFX.Position, SFX.Scale, 0, fadedColor, BlockBUSTER.Graphics.Billboard.BBType.Normal);
 
                 if (Program.myGame.Pause == false)
                 {
@@ -212,7 +212,7 @@ namespace BlockBUSTER.Game
                                 SFX.TimeToLive = 0;
 
                     }
-                    SFX.TimeToLive = (float)(SFX.TimeToLive - gameTime.ElapsedGameTime.Milliseconds);
+                    SFX.TimeToLive = SFX.TimeToLive - gameTime.ElapsedGameTime.Milliseconds;
                     SFX.TimeAlive += gameTime.ElapsedGameTime.Milliseconds;
                 }
                 // Only the updated copies that are still alive go into the new list, which

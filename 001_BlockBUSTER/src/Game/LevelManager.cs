@@ -203,7 +203,7 @@ namespace BlockBUSTER.Game
             // This is the lowest point a diving block aims for: one vertical gap below the
             // horizon.
             float ymintmp = horrizon - CurrentLevel.BlockSpacing.Y; // the drop can go no lower than this value)
-            Vector3 tmppos;
+            Vector3 step;
             List<sBlockLevel> AttackingBlocks = new List<sBlockLevel>();
             sBlockLevel thisblock;
 
@@ -228,9 +228,9 @@ namespace BlockBUSTER.Game
                             // Speeds are in units per second, and dividing by Fps turns them into
                             // a per-frame step. For example, a speed of 6 at 60 fps moves 0.1 per
                             // frame.
-                            tmppos.X = thisblock.BlockSpeed.X  / FpsCounter.Fps;
-                            tmppos.Y = thisblock.BlockSpeed.Y / FpsCounter.Fps;
-                            tmppos.Z = thisblock.BlockSpeed.Z / FpsCounter.Fps;
+                            step.X = thisblock.BlockSpeed.X  / FpsCounter.Fps;
+                            step.Y = thisblock.BlockSpeed.Y / FpsCounter.Fps;
+                            step.Z = thisblock.BlockSpeed.Z / FpsCounter.Fps;
                             
                             // Each eligible block rolls 1 in (remaining blocks) every frame, so
                             // the first launch slows as more blocks remain.
@@ -260,7 +260,7 @@ namespace BlockBUSTER.Game
                                     // test reachable.
                                     if ( thisblock.BlockPos.X == thisblock.OriginalPos.X && thisblock.BlockPos.Z == thisblock.OriginalPos.Z) // same as block movement above and below this else
                                     {
-                                        thisblock.BlockPos.Y += tmppos.Y;
+                                        thisblock.BlockPos.Y += step.Y;
                                         if (thisblock.BlockPos.Y >= thisblock.OriginalPos.Y)
                                         {
                                             // done returning
@@ -277,7 +277,7 @@ namespace BlockBUSTER.Game
                                         // move hori and across first to center
                                         if (thisblock.BlockPos.X != thisblock.OriginalPos.X)
                                         {
-                                            thisblock.BlockPos.X += tmppos.X;
+                                            thisblock.BlockPos.X += step.X;
                                             // Once a step overshoots the original X, the position
                                             // snaps to it so that the equality test above can
                                             // pass.
@@ -289,7 +289,7 @@ namespace BlockBUSTER.Game
                                         }
                                         if (thisblock.BlockPos.Z != thisblock.OriginalPos.Z)
                                         {
-                                            thisblock.BlockPos.Z += tmppos.Z;
+                                            thisblock.BlockPos.Z += step.Z;
                                             if ((thisblock.BlockPos.Z < thisblock.OriginalPos.Z && thisblock.BlockSpeed.Z < 0) ||
                                                 (thisblock.BlockPos.Z > thisblock.OriginalPos.Z && thisblock.BlockSpeed.Z > 0))
                                             {
@@ -303,7 +303,7 @@ namespace BlockBUSTER.Game
                                     // just drop to c_ymin
                                     if (thisblock.isLowering )
                                     {
-                                        thisblock.BlockPos.Y += tmppos.Y;
+                                        thisblock.BlockPos.Y += step.Y;
                                         // Lowering ends one frame after the block passes below
                                         // ymintmp, so it can end slightly under that limit.
                                         if (thisblock.BlockPos.Y < ymintmp) 
@@ -314,10 +314,10 @@ namespace BlockBUSTER.Game
                                     }
                                     else 
                                     {
-                                        thisblock.BlockPos.X += tmppos.X;
-                                        thisblock.BlockPos.Z += tmppos.Z;
+                                        thisblock.BlockPos.X += step.X;
+                                        thisblock.BlockPos.Z += step.Z;
                                         // bounce off walls
-                                        if (tmppos.X < 0 && thisblock.BlockPos.X < (CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X))
+                                        if (step.X < 0 && thisblock.BlockPos.X < (CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X))
                                         {
                                             thisblock.BlockPos.X = CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X;
                                             if(thisblock.BlockSpeed.X > 0) 
@@ -325,7 +325,7 @@ namespace BlockBUSTER.Game
                                             else 
                                                 thisblock.BlockSpeed.X = RandomHelper.GetRandomInt(5)+3;
                                         }
-                                        if (tmppos.Z < 0 && thisblock.BlockPos.Z < (CurrentLevel.LevelMin.Z + CurrentLevel.BlockSpacing.Z))
+                                        if (step.Z < 0 && thisblock.BlockPos.Z < (CurrentLevel.LevelMin.Z + CurrentLevel.BlockSpacing.Z))
                                         {
                                             thisblock.BlockPos.Z = CurrentLevel.LevelMin.Z + CurrentLevel.BlockSpacing.Z;
                                             if (thisblock.BlockSpeed.Z > 0)
@@ -333,12 +333,12 @@ namespace BlockBUSTER.Game
                                             else
                                                 thisblock.BlockSpeed.Z = RandomHelper.GetRandomInt(5) + 3;
                                         }
-                                        if (tmppos.X > 0 && thisblock.BlockPos.X > (CurrentLevel.LevelMax.X - CurrentLevel.BlockSpacing.X))
+                                        if (step.X > 0 && thisblock.BlockPos.X > (CurrentLevel.LevelMax.X - CurrentLevel.BlockSpacing.X))
                                         {
                                             thisblock.BlockPos.X = CurrentLevel.LevelMax.X - CurrentLevel.BlockSpacing.X;
                                             thisblock.BlockSpeed.X *= -1;
                                         }
-                                        if (tmppos.Z > 0 && thisblock.BlockPos.Z > (CurrentLevel.LevelMax.Z - CurrentLevel.BlockSpacing.Z))
+                                        if (step.Z > 0 && thisblock.BlockPos.Z > (CurrentLevel.LevelMax.Z - CurrentLevel.BlockSpacing.Z))
                                         {
                                             thisblock.BlockPos.Z = CurrentLevel.LevelMax.Z - CurrentLevel.BlockSpacing.Z;
                                             thisblock.BlockSpeed.Z *= -1;
@@ -675,7 +675,7 @@ namespace BlockBUSTER.Game
             Matrix m, m1;
             m1 = m = BaseGame.ViewMatrix;
             if (Program.myGame.ActiveLevel.CurrentLevel.SkyRotation != 0)
-                m1 = Matrix.CreateRotationY(MathHelper.Pi * (float)Program.myGame.ActiveLevel.CurrentLevel.SkyRotation) * m1;
+                m1 = Matrix.CreateRotationY(MathHelper.Pi * Program.myGame.ActiveLevel.CurrentLevel.SkyRotation) * m1;
             if (Program.myGame.ActiveLevel.CurrentLevel.skyCube != null)
             {
                 BaseGame.ViewMatrix = m1;
@@ -813,11 +813,11 @@ namespace BlockBUSTER.Game
                         float tempavailablespace = Xavailablespace - cXSize;
                         // Spacing splits the leftover space into NumBlocks + 1 equal gaps. For
                         // example, width 10 with 4 blocks of size 1.5 leaves 4, so the gap is 0.8.
-                        CurrentLevel.BlockSpacing.X = (float)tempavailablespace / (CurrentLevel.NumBlocksWide + 1);
+                        CurrentLevel.BlockSpacing.X = tempavailablespace / (CurrentLevel.NumBlocksWide + 1);
                         tempavailablespace = Yavailablespace - cYSize;
-                        CurrentLevel.BlockSpacing.Y = (float)tempavailablespace / (CurrentLevel.NumBlocksHigh + 1);
+                        CurrentLevel.BlockSpacing.Y = tempavailablespace / (CurrentLevel.NumBlocksHigh + 1);
                         tempavailablespace = ZavailableSpace - cZSize;
-                        CurrentLevel.BlockSpacing.Z = (float)tempavailablespace / (CurrentLevel.NumBlocksDeep + 1);
+                        CurrentLevel.BlockSpacing.Z = tempavailablespace / (CurrentLevel.NumBlocksDeep + 1);
                         // Each cell's center is the left edge plus half a block, plus (index + 1)
                         // gaps, plus index whole blocks. For example, row 0 sits at Min + 0.75 +
                         // 0.8.
@@ -845,9 +845,8 @@ namespace BlockBUSTER.Game
                         // list to null, so by default none are collected.
                         if (CurrentLevel.lBlockboundingbox != null)
                         {
-                            BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                            aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                            CurrentLevel.lBlockboundingbox.Add(x);
+                            CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                            aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                         }
                     }
                 }
@@ -946,10 +945,9 @@ namespace BlockBUSTER.Game
                             }
                             else
                             {
-                                PowerUpManager.ePowerTypes pu=PowerUpManager.ePowerTypes.NONE;
                                 // Power-up types start at 1, because 0 is NONE. The pick ranges
                                 // over 1 to NumPowerUps.
-                                pu = (PowerUpManager.ePowerTypes)(RandomHelper.GetRandomInt(PowerUpManager.NumPowerUps) + 1);
+                                PowerUpManager.ePowerTypes pu = (PowerUpManager.ePowerTypes)(RandomHelper.GetRandomInt(PowerUpManager.NumPowerUps) + 1);
                                 Program.myGame.PowerUps.ReleasePU(pu, Matrix.CreateTranslation(thisblock.BlockPos));
                             }
                         }
@@ -1062,11 +1060,11 @@ namespace BlockBUSTER.Game
                         float fctZ = (aBlockMaster[tempblock.BlockId].MaxDimensions.Z + System.Math.Abs(aBlockMaster[tempblock.BlockId].MinDimensions.Z)) * aBlockMaster[tempblock.BlockId].fBlockScale;
                         float cZSize = fctZ * CurrentLevel.NumBlocksDeep;
                         float tempavailablespace = Xavailablespace - cXSize;
-                        CurrentLevel.BlockSpacing.X = (float)tempavailablespace / (CurrentLevel.NumBlocksWide + 1);
+                        CurrentLevel.BlockSpacing.X = tempavailablespace / (CurrentLevel.NumBlocksWide + 1);
                         tempavailablespace = Yavailablespace - cYSize;
-                        CurrentLevel.BlockSpacing.Y = (float)tempavailablespace / (CurrentLevel.NumBlocksHigh + 1);
+                        CurrentLevel.BlockSpacing.Y = tempavailablespace / (CurrentLevel.NumBlocksHigh + 1);
                         tempavailablespace = ZavailableSpace - cZSize;
-                        CurrentLevel.BlockSpacing.Z = (float)tempavailablespace / (CurrentLevel.NumBlocksDeep + 1);
+                        CurrentLevel.BlockSpacing.Z = tempavailablespace / (CurrentLevel.NumBlocksDeep + 1);
                         temppos = new Vector3(CurrentLevel.LevelMin.X + fctX * 0.5f + (CurrentLevel.BlockSpacing.X * (row+1)) + (fctX * row),
                             horrizon + fctY * 0.5f + (CurrentLevel.BlockSpacing.Y * (layer+1)) + (fctY * layer),
                             CurrentLevel.LevelMin.Z + fctZ * 0.5f + (CurrentLevel.BlockSpacing.Z * (col+1)) + (fctZ * col));
@@ -1087,9 +1085,8 @@ namespace BlockBUSTER.Game
                         CurrentLevel.aBlockLevel[row, layer, col] = tempblock;
                         if (CurrentLevel.lBlockboundingbox != null)
                         {
-                            BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                            aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                            CurrentLevel.lBlockboundingbox.Add(x);
+                            CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                            aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                         }
                     }
                 }
@@ -1201,9 +1198,8 @@ namespace BlockBUSTER.Game
                                 CurrentLevel.aBlockLevel[row, layer, col] = tempblock;
                                 if (CurrentLevel.lBlockboundingbox != null)
                                 {
-                                    BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                    aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                    CurrentLevel.lBlockboundingbox.Add(x);
+                                    CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                    aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                                 }
 
                             }
@@ -1225,7 +1221,7 @@ namespace BlockBUSTER.Game
             sBlockLevel tempblock;
 
             // center of the sphere is the height of the center row or col
-            int c_Pyramidcenter = CurrentLevel.NumBlocksWide / 2;
+            int c_Spherecenter = CurrentLevel.NumBlocksWide / 2;
             int c_PURow = CurrentLevel.NumBlocksHigh % CurrentLevel.NumUniqueBlocks;
             int c_PURowFrequency = CurrentLevel.NumBlocksHigh / CurrentLevel.NumUniqueBlocks;
             // The sphere lowers the static horizon to -0.5 for its own level; SetupBlocks puts it
@@ -1243,7 +1239,7 @@ namespace BlockBUSTER.Game
             CurrentLevel.NumBlocksWide = CurrentLevel.NumBlocksWide * 2 +1;
             CurrentLevel.NumBlocksHigh = CurrentLevel.NumBlocksHigh * 2 +1;
             CurrentLevel.NumBlocksDeep = CurrentLevel.NumBlocksDeep * 2 +1;
-            c_Pyramidcenter = CurrentLevel.NumBlocksWide / 2;
+            c_Spherecenter = CurrentLevel.NumBlocksWide / 2;
             // The array gets one extra slot on each axis beyond the doubled size. The loops only
             // index up to NumBlocks - 1, so that last slot is never used.
             CurrentLevel.aBlockLevel = new sBlockLevel[CurrentLevel.NumBlocksWide +1, CurrentLevel.NumBlocksHigh +1, CurrentLevel.NumBlocksDeep +1];
@@ -1252,11 +1248,11 @@ namespace BlockBUSTER.Game
             // The inclusion threshold is half the sum of the squared dimensions. For a 7-wide grid
             // this is (49 + 49 + 49) * 0.5 = 73 after truncation to int.
             temppointvalue = (int)(((CurrentLevel.NumBlocksWide * CurrentLevel.NumBlocksWide) * 0.5f) + ((CurrentLevel.NumBlocksHigh * CurrentLevel.NumBlocksHigh) * 0.5f) + ((CurrentLevel.NumBlocksDeep * CurrentLevel.NumBlocksDeep) * 0.5f));
-            for (row = c_Pyramidcenter; row < CurrentLevel.NumBlocksWide; row++)
+            for (row = c_Spherecenter; row < CurrentLevel.NumBlocksWide; row++)
             {
-                for (layer = (int)c_Pyramidcenter; layer < CurrentLevel.NumBlocksHigh; layer++)
+                for (layer = c_Spherecenter; layer < CurrentLevel.NumBlocksHigh; layer++)
                 {
-                    for (col = (int)c_Pyramidcenter; col < CurrentLevel.NumBlocksDeep; col++)
+                    for (col = c_Spherecenter; col < CurrentLevel.NumBlocksDeep; col++)
                     {
                         // The distance is measured from grid index 0, not from the center. Only
                         // octant cells whose squared index sum stays within the threshold are
@@ -1287,14 +1283,14 @@ namespace BlockBUSTER.Game
                             float fctZ = (aBlockMaster[tempblock.BlockId].MaxDimensions.Z + System.Math.Abs(aBlockMaster[tempblock.BlockId].MinDimensions.Z)) * aBlockMaster[tempblock.BlockId].fBlockScale;
                             float cZsize = fctZ * CurrentLevel.NumBlocksDeep;
                             float tempavailable = Xavailablespace - cXsize;
-                            CurrentLevel.BlockSpacing.X = (float)tempavailable / (CurrentLevel.NumBlocksWide + 1);
-                            tempavailable = Yavailablespace - (float)cYsize;
-                            CurrentLevel.BlockSpacing.Y = (float)tempavailable / (CurrentLevel.NumBlocksHigh + 1);
+                            CurrentLevel.BlockSpacing.X = tempavailable / (CurrentLevel.NumBlocksWide + 1);
+                            tempavailable = Yavailablespace - cYsize;
+                            CurrentLevel.BlockSpacing.Y = tempavailable / (CurrentLevel.NumBlocksHigh + 1);
                             tempavailable = ZavailableSpace - cZsize;
-                            CurrentLevel.BlockSpacing.Z = (float)tempavailable / (CurrentLevel.NumBlocksDeep + 1);
+                            CurrentLevel.BlockSpacing.Z = tempavailable / (CurrentLevel.NumBlocksDeep + 1);
 
-                            //Calculate position of the points in relation to c_Pyramidcenter
-                            Vector3 quandrant = CalcSphereQuadrant(c_Pyramidcenter, 0, row, layer, col);
+                            //Calculate position of the points in relation to c_Spherecenter
+                            Vector3 quandrant = CalcSphereQuadrant(c_Spherecenter, 0, row, layer, col);
                             Vector3 temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ( (int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1317,12 +1313,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 1, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 1, row, layer, col);
                              temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1345,12 +1340,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 2, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 2, row, layer, col);
                              temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1373,12 +1367,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 3, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 3, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1401,12 +1394,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 4, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 4, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1429,12 +1421,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 5, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 5, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1457,12 +1448,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 6, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 6, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1485,12 +1475,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 7, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 7, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1513,9 +1502,8 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
                         }
@@ -1550,7 +1538,7 @@ namespace BlockBUSTER.Game
             sBlockLevel tempblock;
  
             // center of the sphere is the height of the center row or col
-            int c_Pyramidcenter = CurrentLevel.NumBlocksWide / 2;
+            int c_Spherecenter = CurrentLevel.NumBlocksWide / 2;
             int c_PURow = CurrentLevel.NumBlocksHigh % CurrentLevel.NumUniqueBlocks;
             int c_PURowFrequency = CurrentLevel.NumBlocksHigh / CurrentLevel.NumUniqueBlocks;
             horrizon = -0.5f;
@@ -1567,14 +1555,14 @@ namespace BlockBUSTER.Game
             // all have equal quandrants so use doubling to generate a full sphere which goes symmetrically in all directions
             CurrentLevel.aBlockLevel = new sBlockLevel[CurrentLevel.NumBlocksWide+1, CurrentLevel.NumBlocksHigh+1, CurrentLevel.NumBlocksDeep+1];
             CurrentLevel.BlockTotalCount = 0;
-            c_Pyramidcenter = CurrentLevel.NumBlocksWide / 2;
+            c_Spherecenter = CurrentLevel.NumBlocksWide / 2;
 
             temppointvalue = (int)((CurrentLevel.NumBlocksWide * CurrentLevel.NumBlocksWide * 0.5f) + (CurrentLevel.NumBlocksHigh * CurrentLevel.NumBlocksHigh * 0.5f) + (CurrentLevel.NumBlocksDeep * CurrentLevel.NumBlocksDeep * 0.5f));
-            for (row = c_Pyramidcenter; row < CurrentLevel.NumBlocksWide; row++)
+            for (row = c_Spherecenter; row < CurrentLevel.NumBlocksWide; row++)
             {
-                for (layer = (int)c_Pyramidcenter; layer < CurrentLevel.NumBlocksHigh; layer++)
+                for (layer = c_Spherecenter; layer < CurrentLevel.NumBlocksHigh; layer++)
                 {
-                    for (col = (int)c_Pyramidcenter; col < CurrentLevel.NumBlocksDeep; col++)
+                    for (col = c_Spherecenter; col < CurrentLevel.NumBlocksDeep; col++)
                     {
                         tempdistance = row * row + layer * layer + col * col;
                         if (tempdistance <= temppointvalue)
@@ -1600,14 +1588,14 @@ namespace BlockBUSTER.Game
                             float fctZ = (aBlockMaster[tempblock.BlockId].MaxDimensions.Z + System.Math.Abs(aBlockMaster[tempblock.BlockId].MinDimensions.Z)) * aBlockMaster[tempblock.BlockId].fBlockScale;
                             float cZsize = fctZ * CurrentLevel.NumBlocksDeep;
                             float tempavailable = Xavailablespace - cXsize;
-                            CurrentLevel.BlockSpacing.X = (float)tempavailable / (CurrentLevel.NumBlocksWide + 1);
-                            tempavailable = Yavailablespace - (float)cYsize;
-                            CurrentLevel.BlockSpacing.Y = (float)tempavailable / (CurrentLevel.NumBlocksHigh + 1);
+                            CurrentLevel.BlockSpacing.X = tempavailable / (CurrentLevel.NumBlocksWide + 1);
+                            tempavailable = Yavailablespace - cYsize;
+                            CurrentLevel.BlockSpacing.Y = tempavailable / (CurrentLevel.NumBlocksHigh + 1);
                             tempavailable = ZavailableSpace - cZsize;
-                            CurrentLevel.BlockSpacing.Z = (float)tempavailable / (CurrentLevel.NumBlocksDeep + 1);
+                            CurrentLevel.BlockSpacing.Z = tempavailable / (CurrentLevel.NumBlocksDeep + 1);
 
-                            //Calculate position of the points in relation to c_Pyramidcenter
-                            Vector3 quandrant = CalcSphereQuadrant(c_Pyramidcenter, 0, row, layer, col);
+                            //Calculate position of the points in relation to c_Spherecenter
+                            Vector3 quandrant = CalcSphereQuadrant(c_Spherecenter, 0, row, layer, col);
                             Vector3 temppos = new Vector3(
                               CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                               horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1630,12 +1618,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 1, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 1, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1658,12 +1645,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 2, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 2, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1686,12 +1672,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 3, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 3, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1714,12 +1699,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 4, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 4, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1742,12 +1726,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 5, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 5, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1770,12 +1753,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 6, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 6, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1798,12 +1780,11 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
-                            quandrant = CalcSphereQuadrant(c_Pyramidcenter, 7, row, layer, col);
+                            quandrant = CalcSphereQuadrant(c_Spherecenter, 7, row, layer, col);
                             temppos = new Vector3(
                                 CurrentLevel.LevelMin.X + CurrentLevel.BlockSpacing.X * ((int)(quandrant.X) + 1) + fctX * (int)(quandrant.X) + aBlockMaster[tempblock.BlockId].MaxDimensions.X * aBlockMaster[tempblock.BlockId].fBlockScale,
                                 horrizon + CurrentLevel.BlockSpacing.Y * ((int)(quandrant.Y) + 1) + fctY * (int)(quandrant.Y) + aBlockMaster[tempblock.BlockId].MaxDimensions.Y * aBlockMaster[tempblock.BlockId].fBlockScale,
@@ -1826,9 +1807,8 @@ namespace BlockBUSTER.Game
                             CurrentLevel.aBlockLevel[(int)(quandrant.X), (int)(quandrant.Y), (int)(quandrant.Z)] = tempblock;
                             if (CurrentLevel.lBlockboundingbox != null)
                             {
-                                BoundingBox x = new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
-                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos);
-                                CurrentLevel.lBlockboundingbox.Add(x);
+                                CurrentLevel.lBlockboundingbox.Add(new BoundingBox(aBlockMaster[tempblock.BlockId].MinDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos,
+                                                                                aBlockMaster[tempblock.BlockId].MaxDimensions * aBlockMaster[tempblock.BlockId].fBlockScale + temppos));
                             }
 
                         }
@@ -1856,58 +1836,56 @@ namespace BlockBUSTER.Game
         /// <summary>
         /// Mirrors a cell from the first octant of the sphere about center into one of the eight
         /// octants. Quadrant 0, and any value outside 1 to 7, returns the cell unchanged. For
-        /// example, with center 3, y2 = 5 mirrored on Y gives 3 - (5 - 3) = 1.
+        /// example, with center 3, layer = 5 mirrored on Y gives 3 - (5 - 3) = 1.
         /// </summary>
         private Vector3 CalcSphereQuadrant(int center, int quadrant, //0 upper
-            int x2, int y2, int z2) // y2 loc of block being analyzed
+            int row, int layer, int col) // loc of block being analyzed
         {
-            int tempx = x2;
-            int tempy = y2;
-            int tempz = z2;
-            Vector3 temppos;
+            int tempx = row;
+            int tempy = layer;
+            int tempz = col;
 
             switch (quadrant)
             {
                 case 1: 
-                    tempx = x2;
-                    tempy = center - (y2 - center);
-                    tempz = z2;
+                    tempx = row;
+                    tempy = center - (layer - center);
+                    tempz = col;
                     break;
                 case 2: 
-                    tempx = x2;
-                    tempy = y2;
-                    tempz = center - (z2 - center);
+                    tempx = row;
+                    tempy = layer;
+                    tempz = center - (col - center);
                     break;
                case 3: 
-                    tempx = x2;
-                    tempy = center - (y2 - center);
-                    tempz = center - (z2 - center);
+                    tempx = row;
+                    tempy = center - (layer - center);
+                    tempz = center - (col - center);
                     break;
                case 4: 
-                    tempx = center - (x2 - center);
-                    tempy = y2;
-                    tempz = z2;
+                    tempx = center - (row - center);
+                    tempy = layer;
+                    tempz = col;
                     break;
                case 5: 
-                    tempx = center - (x2 - center);
-                    tempy = center - (y2 - center);
-                    tempz = z2;
+                    tempx = center - (row - center);
+                    tempy = center - (layer - center);
+                    tempz = col;
                     break;
                case 6: 
-                    tempx = center - (x2 - center);
-                    tempy = y2;
-                    tempz = center - (z2 - center);
+                    tempx = center - (row - center);
+                    tempy = layer;
+                    tempz = center - (col - center);
                     break;
                case 7: 
-                    tempx = center - (x2 - center);
-                    tempy = center - (y2 - center);
-                    tempz = center - (z2 - center);
+                    tempx = center - (row - center);
+                    tempy = center - (layer - center);
+                    tempz = center - (col - center);
                     break;
                 default:
                     break;
             }
-            temppos = new Vector3((int)(tempx), (int)(tempy), (int)(tempz));
-            return temppos;
+            return new Vector3(tempx, tempy, tempz);
         }
 
         /// <summary>
@@ -1947,24 +1925,24 @@ namespace BlockBUSTER.Game
                         tempblock = CurrentLevel.aBlockLevel[row, layer, col];
                         if (tempblock.active)
                         {
-                            Model mtmpmdl;
+                            Model blockModel;
                             m = Matrix.Identity;
                             // build world transform
                             m.Translation = tempblock.BlockPos;
                             mtemp = (tempblock.mBlockRotation * m);
                             if (isBreakable(row, col, aBlockMaster[tempblock.BlockId].unbreakableskipincwidth, aBlockMaster[tempblock.BlockId].unbreakableskipincdepth))
                             {
-                                mtmpmdl = aBlockMaster[tempblock.BlockId].mBlock;
+                                blockModel = aBlockMaster[tempblock.BlockId].mBlock;
                                 mtemp = (Matrix.Identity) * Matrix.CreateScale(aBlockMaster[tempblock.BlockId].fBlockScale) * 
                                     aBlockMaster[tempblock.BlockId].mRotation * mtemp;
                             }
                             else 
                             {
-                                mtmpmdl = aBlockMaster[tempblock.BlockId].mUnbreakableBlock;
+                                blockModel = aBlockMaster[tempblock.BlockId].mUnbreakableBlock;
                                 mtemp = (Matrix.Identity) * Matrix.CreateScale(aBlockMaster[tempblock.BlockId].fUnbreakableScale) * 
                                     (Matrix.Identity) * mtemp;
                             }
-                            Program.myGame.AddModelToRender(mtmpmdl, mtemp, false, false, 1.0f, true, tempblock.disabled);
+                            Program.myGame.AddModelToRender(blockModel, mtemp, false, false, 1.0f, true, tempblock.disabled);
                         }
 
                     }
@@ -2044,25 +2022,23 @@ namespace BlockBUSTER.Game
         //******************************* Utility Functions ********************
         public BoundingBox GetBB(Vector3 ArrayPos)
         {
-            BoundingBox tmpval;
             sBlockLevel tempblock = CurrentLevel.aBlockLevel[(int)ArrayPos.X, (int)ArrayPos.Y, (int)ArrayPos.Z];
-			Vector3 tmppos;
-            Vector3 tmppos2;
+			Vector3 min;
+            Vector3 max;
             Matrix mtemp = Matrix.Identity;
             mtemp.Translation = tempblock.BlockPos;
             mtemp = (tempblock.mBlockRotation * mtemp);
             Matrix m = (Matrix.Identity) * Matrix.CreateScale(aBlockMaster[tempblock.BlockId].fBlockScale) *
                 (mtemp);
-			tmppos = aBlockMaster[tempblock.BlockId].MinDimensions;
-            tmppos.X = (tmppos.X * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.X;
-            tmppos.Y = (tmppos.Y * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Y;
-            tmppos.Z = (tmppos.Z * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Z ;
-            tmppos2 = aBlockMaster[tempblock.BlockId].MaxDimensions;
-			tmppos2.X = (tmppos2.X * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.X;
-			tmppos2.Y = (tmppos2.Y * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Y;
-			tmppos2.Z = (tmppos2.Z * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Z;
-            tmpval = new BoundingBox(tmppos,  tmppos2);
-            return tmpval;
+			min = aBlockMaster[tempblock.BlockId].MinDimensions;
+            min.X = (min.X * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.X;
+            min.Y = (min.Y * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Y;
+            min.Z = (min.Z * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Z ;
+            max = aBlockMaster[tempblock.BlockId].MaxDimensions;
+			max.X = (max.X * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.X;
+			max.Y = (max.Y * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Y;
+			max.Z = (max.Z * aBlockMaster[tempblock.BlockId].fBlockScale)  + m.Translation.Z;
+            return new BoundingBox(min, max);
         }
 
         /// <summary>

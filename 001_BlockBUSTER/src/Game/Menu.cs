@@ -46,7 +46,7 @@ namespace BlockBUSTER.Game
         /// </summary>
         private int iDelayTimeBeforeDemo = 30000;
         private long iCountDownToDemo;
-        private long Ticks;
+        private long elapsedms;
         private Menus currentmenu;
         private Menus prevmenu;
         private GameTypes gametype;
@@ -412,8 +412,8 @@ namespace BlockBUSTER.Game
                 // from 0 to 999. Above 1000 fps it reads 0 every frame, so one extra millisecond
                 // is added to keep the countdown moving. At about 16 ms per frame, 30000 ms
                 // expires after roughly 1875 frames.
-                Ticks = gameTime.ElapsedRealTime.Milliseconds + ((FpsCounter.Fps > 1000) ? 1 : 0);
-                iCountDownToDemo -= Ticks;
+                elapsedms = gameTime.ElapsedRealTime.Milliseconds + ((FpsCounter.Fps > 1000) ? 1 : 0);
+                iCountDownToDemo -= elapsedms;
 
                 if (iCountDownToDemo <= 0)
                 {
@@ -459,7 +459,7 @@ namespace BlockBUSTER.Game
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
                 // Wraps to the last item when moving up from the first.
-                if (MainMenuSelectionItem == 0)
+                if (MainMenuSelectionItem == MainMenuItems.Training)
                 {
                     MainMenuSelectionItem = MainMenuItems.ExitGame;
                 }
@@ -568,7 +568,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                if (MenuSelectionItem == 0)
+                if (MenuSelectionItem == InGameItems.ReturnToGame)
                 {
                     MenuSelectionItem = InGameItems.EndGameBackToMainMenu;
                 }
@@ -648,9 +648,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                // The cast to int compares against the first difficulty value, whatever it is
-                // named.
-                if ((int)DifficultyItem == 0)
+                if (DifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy)
                 {
                     DifficultyItem = BlockBUSTERGame.DifficultyLevels.Hard;
                 }
@@ -810,7 +808,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                if (aboutmenuitem == 0)
+                if (aboutmenuitem == AboutItems.Story)
                 {
                     aboutmenuitem = AboutItems.Powerups;
                 }
@@ -950,7 +948,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                if ((int)TrainingDifficultyItem == 0)
+                if (TrainingDifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy)
                 {
                     TrainingDifficultyItem = BlockBUSTERGame.DifficultyLevels.Hard;
                 }
@@ -1008,7 +1006,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                if ((int)TrainingMissionItem == 0)
+                if (TrainingMissionItem == TrainingMissions.One)
                 {
                     TrainingMissionItem = TrainingMissions.Three;
                 }
@@ -1098,7 +1096,7 @@ namespace BlockBUSTER.Game
             {
                 Sounds.Sound.Play(Sounds.Sound.Sounds.MenuScroll);
 
-                if ((int)OptionsItem == 0)
+                if (OptionsItem == OptionsSelections.Controls)
                 {
                     OptionsItem = OptionsSelections.Settings;
                 }
@@ -1524,9 +1522,6 @@ namespace BlockBUSTER.Game
 
             if (Program.myGame.ShowingExitAds == true) return;
 
-            Matrix player1view = Program.myGame.rotCamera.Player;
-
-            // The camera matrix is read before this check but used only by the per-screen draws.
             if (ShowMenu == false || RunningDemo == true || MenuSelected == true || Program.myGame.bShowIntro == true) return;
 
             switch (CurrentMenu)
@@ -1607,7 +1602,7 @@ namespace BlockBUSTER.Game
                     }
                 case Menus.HighScores:
                     {
-                        DrawHighScoresPg1Selection();
+                        DrawHighScoresSelection();
                         break;
                     }
                 case Menus.Options:
@@ -1638,9 +1633,9 @@ namespace BlockBUSTER.Game
             // example, 1024 wide at 4:3 gives 1.0, and 1280 wide at 16:9 gives about 0.98. The
             // starting 1000 is always overwritten.
             float fx=1000;
-            if ((float)BaseGame.aspectRatio < 1.4f)
+            if (BaseGame.aspectRatio < 1.4f)
             { fx = (float)BaseGame.Width / 1024.0f;  }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1300.0f; }
             else 
             { fx = (float)BaseGame.Width / 1300.0f;  	}
@@ -1660,10 +1655,10 @@ namespace BlockBUSTER.Game
             // around the same line.
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(300),
-                BaseGame.YToRes600((((int)MainMenuSelectionItem) == 0) ? 176 : 180),
+                BaseGame.YToRes600((MainMenuSelectionItem == MainMenuItems.Training) ? 176 : 180),
                 "Training",
-                (((int)MainMenuSelectionItem) == 0) ? MenuSelectionColor : MenuItemColor,
-                fx * ((((int)MainMenuSelectionItem) == 0) ? 1.5f : 1.0f));
+                (MainMenuSelectionItem == MainMenuItems.Training) ? MenuSelectionColor : MenuItemColor,
+                fx * ((MainMenuSelectionItem == MainMenuItems.Training) ? 1.5f : 1.0f));
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(300),
@@ -1711,9 +1706,9 @@ namespace BlockBUSTER.Game
         private void DrawInGameMenu()
         {
             float fx=1000;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { fx = (float)BaseGame.Width / 1024.0f;  }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1300.0f; }
             else 
             { fx = (float)BaseGame.Width / 1300.0f;  	}
@@ -1731,10 +1726,10 @@ namespace BlockBUSTER.Game
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
-                BaseGame.YToRes600((((int)MenuSelectionItem) == 0) ? 216 : 220),
+                BaseGame.YToRes600((MenuSelectionItem == InGameItems.ReturnToGame) ? 216 : 220),
                 "Return to Game",
-               (((int)MenuSelectionItem) == 0) ? MenuSelectionColor : MenuItemColor,
-               fx * ((((int)MenuSelectionItem) == 0) ? 1.5f : 1.0f));
+               (MenuSelectionItem == InGameItems.ReturnToGame) ? MenuSelectionColor : MenuItemColor,
+               fx * ((MenuSelectionItem == InGameItems.ReturnToGame) ? 1.5f : 1.0f));
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
                 BaseGame.YToRes600((MenuSelectionItem == InGameItems.Options) ? 246 : 250),
@@ -1759,9 +1754,9 @@ namespace BlockBUSTER.Game
         {
             Graphics.Texture t;
             float fx=1000;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { fx = (float)BaseGame.Width / 1024.0f;  }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1300.0f; }
             else 
             { fx = (float)BaseGame.Width / 1300.0f;  	}
@@ -1789,10 +1784,10 @@ namespace BlockBUSTER.Game
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
-                BaseGame.YToRes600((((int)DifficultyItem) == 0) ? 246 : 250),
+                BaseGame.YToRes600((DifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? 246 : 250),
                 "Easy",
-               (((int)DifficultyItem) == 0) ? MenuSelectionColor : MenuItemColor,
-               fx * ((((int)DifficultyItem) == 0) ? 1.5f : 1.0f));
+               (DifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? MenuSelectionColor : MenuItemColor,
+               fx * ((DifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? 1.5f : 1.0f));
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
@@ -1812,9 +1807,9 @@ namespace BlockBUSTER.Game
         private void DrawNetworkSelection()
         {
             float fx=1000;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { fx = (float)BaseGame.Width / 1024.0f;  }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1300.0f; }
             else 
             { fx = (float)BaseGame.Width / 1300.0f;  	}
@@ -1858,9 +1853,9 @@ namespace BlockBUSTER.Game
         private void DrawComingSoonSelection()
         {
             float fx=1000;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { fx = (float)BaseGame.Width / 1024.0f;  }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1300.0f; }
             else 
             { fx = (float)BaseGame.Width / 1300.0f;  	}
@@ -1892,7 +1887,7 @@ namespace BlockBUSTER.Game
             float fx;
             // The inactive tabs are shifted right by shadow and down by y2, so the highlighted
             // tab, drawn larger, stays aligned with them.
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { 
                 fx = (float)BaseGame.Width / 1300.0f; 
                 y = 430;
@@ -1902,7 +1897,7 @@ namespace BlockBUSTER.Game
                 y2 = 4;
                 shadow = 10;
             }
-            else if ((float)BaseGame.aspectRatio < 1.7f)
+            else if (BaseGame.aspectRatio < 1.7f)
             {
                 fx = (float)BaseGame.Width / 1700.0f; 
                 y = 430;
@@ -2171,12 +2166,12 @@ namespace BlockBUSTER.Game
             Graphics.Texture t;
             int posx = 0;
             float fx;
-            if ((float)BaseGame.aspectRatio < 1.4f)
+            if (BaseGame.aspectRatio < 1.4f)
             {
                 fx = (float)BaseGame.Width / 1024.0f;
                 posx = 250;
             }
-            else if ((float)BaseGame.aspectRatio < 1.7f)
+            else if (BaseGame.aspectRatio < 1.7f)
             {
                 fx = (float)BaseGame.Width / 1300.0f;
                 posx = 280;
@@ -2209,10 +2204,10 @@ namespace BlockBUSTER.Game
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
-                BaseGame.YToRes600((((int)TrainingDifficultyItem) == 0) ? 246 : 250),
+                BaseGame.YToRes600((TrainingDifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? 246 : 250),
                 "Easy",
-               (((int)TrainingDifficultyItem) == 0) ? MenuSelectionColor : MenuItemColor,
-               fx * ((((int)TrainingDifficultyItem) == 0) ? 1.5f : 1.0f));
+               (TrainingDifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? MenuSelectionColor : MenuItemColor,
+               fx * ((TrainingDifficultyItem == BlockBUSTERGame.DifficultyLevels.Easy) ? 1.5f : 1.0f));
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
@@ -2234,12 +2229,12 @@ namespace BlockBUSTER.Game
             Graphics.Texture t;
             int posx = 0;
             float fx; 
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { 
                 fx = (float)BaseGame.Width / 1024.0f;  
                 posx = 250;
             }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  
                 fx = (float)BaseGame.Width / 1300.0f; 
                 posx = 280;
@@ -2272,10 +2267,10 @@ namespace BlockBUSTER.Game
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
-                BaseGame.YToRes600((((int)TrainingMissionItem) == 0) ? 246 : 250),
+                BaseGame.YToRes600((TrainingMissionItem == TrainingMissions.One) ? 246 : 250),
                 "Boot Camp",
-               (((int)TrainingMissionItem) == 0) ? MenuSelectionColor : MenuItemColor,
-               fx * ((((int)TrainingMissionItem) == 0) ? 1.5f : 1.0f));
+               (TrainingMissionItem == TrainingMissions.One) ? MenuSelectionColor : MenuItemColor,
+               fx * ((TrainingMissionItem == TrainingMissions.One) ? 1.5f : 1.0f));
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
@@ -2292,12 +2287,12 @@ namespace BlockBUSTER.Game
                 fx * ((TrainingMissionItem == TrainingMissions.Three) ? 1.5f : 1.0f));
         }
 
-        private void DrawHighScoresPg1Selection()
+        private void DrawHighScoresSelection()
         {
             Graphics.Texture t;
             // fx2 scales the title and fx3 the score rows, on top of the width-based fx.
             float fx,fx2,fx3;
-            string free = "Easy";
+            string difficultyname = "Easy";
             fx2 = 1.0f;
             fx3 = 1.0f;
             int posx = 0;
@@ -2305,7 +2300,7 @@ namespace BlockBUSTER.Game
             int posx2 = 0;
             int posy2 = 0;
             int spacery = 0;
-            if ((float)BaseGame.aspectRatio < 1.4f)
+            if (BaseGame.aspectRatio < 1.4f)
             {
                 fx = (float)BaseGame.Width / 1000.0f;
                 fx2 = 1.1f;
@@ -2325,7 +2320,7 @@ namespace BlockBUSTER.Game
                 posx2 = 260;
                 posy2 = 190;
                 spacery = 25;
-                if ((float)BaseGame.aspectRatio < 1.7f)
+                if (BaseGame.aspectRatio < 1.7f)
                 {
                     fx = (float)BaseGame.Width / 1300.0f;
                 }
@@ -2359,23 +2354,23 @@ namespace BlockBUSTER.Game
             switch (ScoresPageShown)
             {
                 case 1:
-                    free = "Easy";
+                    difficultyname = "Easy";
                     break;
                 case 2:
-                    free = "Normal";
+                    difficultyname = "Normal";
                     break;
                 case 3:
-                    free = "Hard";
+                    difficultyname = "Hard";
                     break;
                  default:
-                    free = "Easy";
+                    difficultyname = "Easy";
                     break;
             }
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(posx),
                 BaseGame.YToRes600(posy),
-                "High Scores - " + free,
+                "High Scores - " + difficultyname,
                 Color.Red,
                 fx * fx2);
 
@@ -2411,12 +2406,12 @@ namespace BlockBUSTER.Game
             Graphics.Texture t;
             int posx = 0;
             float fx; 
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { 
                 fx = (float)BaseGame.Width / 1024.0f;  
                 posx = 300;
             }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  
                 fx = (float)BaseGame.Width / 1300.0f; 
                 posx = 300;
@@ -2449,10 +2444,10 @@ namespace BlockBUSTER.Game
 
             Graphics.TextureFont.WriteText(
                 BaseGame.XToRes800(280),
-                BaseGame.YToRes600((((int)optionsitem) == 0) ? 276 : 280),
+                BaseGame.YToRes600((optionsitem == OptionsSelections.Controls) ? 276 : 280),
                 "View Controller",
-               (((int)optionsitem) == 0) ? MenuSelectionColor : MenuItemColor,
-               fx * ((((int)optionsitem) == 0) ? 1.25f : 1.0f));
+               (optionsitem == OptionsSelections.Controls) ? MenuSelectionColor : MenuItemColor,
+               fx * ((optionsitem == OptionsSelections.Controls) ? 1.25f : 1.0f));
 
             Graphics.TextureFont.WriteText(
                BaseGame.XToRes800(280),
@@ -2506,7 +2501,7 @@ namespace BlockBUSTER.Game
             
             // Screens 640 wide or less use the 4:3 offsets for a wide screen too, because the text
             // does not fit otherwise.
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             { 
                 fx = (float)BaseGame.Width / 1200.0f;
                 posx = 410;
@@ -2522,7 +2517,7 @@ namespace BlockBUSTER.Game
                 posx3 = 124;
                 posx5 = 110;
             }
-            else if ((float)BaseGame.aspectRatio < 1.7f) 
+            else if (BaseGame.aspectRatio < 1.7f) 
             {  fx = (float)BaseGame.Width / 1700.0f;
                 posx = 410;
                 posx2 = 416;
@@ -2605,7 +2600,7 @@ namespace BlockBUSTER.Game
             // These x values are in screen pixels from the frame, not 800-based units. Each layout
             // branch adjusts the offset so the on/off text stays centered.
             int x = 0;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             {
                 if (OptionsSettingsMenuItem == 3)
                 { x = rectLMenuArea.X + 46; }
@@ -2676,7 +2671,7 @@ namespace BlockBUSTER.Game
             trightarrow.RenderOnScreen(rectBlank);
 
             x = 0;
-            if ((float)BaseGame.aspectRatio < 1.4f)  
+            if (BaseGame.aspectRatio < 1.4f)  
             {
                 if (OptionsSettingsMenuItem == 4)
                 { x = rectLMenuArea.X + 18; }
@@ -2746,7 +2741,7 @@ namespace BlockBUSTER.Game
             trightarrow.RenderOnScreen(rectBlank);
 
             x = 0;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             {
                 if (OptionsSettingsMenuItem == 5)
                 { x = rectLMenuArea.X + 18; }
@@ -2816,7 +2811,7 @@ namespace BlockBUSTER.Game
             trightarrow.RenderOnScreen(rectBlank);
 
             x = 0;
-            if ((float)BaseGame.aspectRatio < 1.4f) 
+            if (BaseGame.aspectRatio < 1.4f) 
             {
                 if (OptionsSettingsMenuItem == 6)
                 { x = rectLMenuArea.X + 18; }

@@ -873,7 +873,7 @@ namespace BlockBUSTER
             // found. Property 1 is always 0 on both host and search, so it never splits matches.
             searchProperties[0] = (int)MenuManager.MainMenuSelection;
             //don't match on skill since it's not relevant to game mode
-            searchProperties[1] = (int)0;
+            searchProperties[1] = 0;
 
             // The arguments are the session type, up to 2 local gamers, 2 gamers in total, no
             // private slots, and the properties a joining search must match.
@@ -899,14 +899,14 @@ namespace BlockBUSTER
             GameNetStatus = NetStatus.WaitingForFindNetGame;
             searchProperties[0] = (int)MenuManager.MainMenuSelection;
             //don't match on skill since it's not relevant to game mode
-            searchProperties[1] = (int)0;
+            searchProperties[1] = 0;
 
-            int maxnumhost = 2;
+            int maxLocalGamers = 2;
 
             // The second argument is the maximum number of local gamers, the same 2 the host
             // passes to Create.
             availablesessions =
-                NetworkSession.Find(sestype, maxnumhost, searchProperties);
+                NetworkSession.Find(sestype, maxLocalGamers, searchProperties);
         }
 
         private void CheckNetGameLobby()
@@ -1400,44 +1400,44 @@ namespace BlockBUSTER
 
             if (timeToExit == true)
                 return;
-            float aspectratio1;
-            int xtowidth1, widthcenter1, energybarx1, height800;
-            int tfleft1, tfsecline1;
+            float textScale;
+            int levelNameX, titleX, energyBarX, topLineY;
+            int scoreLineY, energyBarBottomY;
 
             // Screens narrower than 1.4:1 get a text scale of Width / 1000, wider ones Width /
             // 1300. Example: 1280 wide at 16:9 gives about 0.98; 640 wide at 4:3 gives 0.64.
             if (aspectRatio < 1.4f)
             {
-                aspectratio1 = (float)BlockBUSTERGame.Width / 1000;
-                xtowidth1 = 230;
-                widthcenter1 = 570;
-                energybarx1 = 80;
-                height800 = 40;
-                tfleft1 = height800 + 40;
-                tfsecline1 = 500;
-                energyBasePos = new Rectangle(XToRes800(energybarx1), 
-                    YToRes600(tfsecline1 - 234),
+                textScale = (float)BlockBUSTERGame.Width / 1000;
+                levelNameX = 230;
+                titleX = 570;
+                energyBarX = 80;
+                topLineY = 40;
+                scoreLineY = topLineY + 40;
+                energyBarBottomY = 500;
+                energyBasePos = new Rectangle(XToRes800(energyBarX), 
+                    YToRes600(energyBarBottomY - 234),
                     XToRes800(31), YToRes600(234));
 
-                energyBarPos = new Rectangle(XToRes800(energybarx1 + 5),
-                           YToRes600(tfsecline1 - 220),
+                energyBarPos = new Rectangle(XToRes800(energyBarX + 5),
+                           YToRes600(energyBarBottomY - 220),
                       XToRes800(20), YToRes600(208));
             }
             else
             {
-                aspectratio1 = (float)BlockBUSTERGame.Width / 1300;
-                xtowidth1 = 230;
-                widthcenter1 = 570;
-                energybarx1 = 80;
-                height800 = 40;
-                tfleft1 = height800 + 40;
-                tfsecline1 = 500;
-                energyBasePos = new Rectangle(XToRes800(energybarx1),
-                           YToRes600(tfsecline1 - 234),
+                textScale = (float)BlockBUSTERGame.Width / 1300;
+                levelNameX = 230;
+                titleX = 570;
+                energyBarX = 80;
+                topLineY = 40;
+                scoreLineY = topLineY + 40;
+                energyBarBottomY = 500;
+                energyBasePos = new Rectangle(XToRes800(energyBarX),
+                           YToRes600(energyBarBottomY - 234),
                            XToRes800(31), YToRes600(234));
 
-                energyBarPos = new Rectangle(XToRes800(energybarx1 + 5),
-                            YToRes600(tfsecline1 - 220),
+                energyBarPos = new Rectangle(XToRes800(energyBarX + 5),
+                            YToRes600(energyBarBottomY - 220),
                             XToRes800(20), YToRes600(208));
             }
 
@@ -1475,15 +1475,15 @@ namespace BlockBUSTER
 
             Billboard.RenderBillboards(Billboard.BBType.Arena,true);
             
-            int meshes;
+            int modelIndex;
 
-            for (meshes = 0; meshes < numOfModelsToRender; meshes++)
+            for (modelIndex = 0; modelIndex < numOfModelsToRender; modelIndex++)
             {
                 // Paddles are the only models drawn with their stored alpha, and they are drawn
                 // before ShowShadows. Every other model is drawn after it.
-                if (!(modelsToRender[meshes].isPaddle))
+                if (!(modelsToRender[modelIndex].isPaddle))
                     continue;
-                modelsToRender[meshes].model.Render(modelsToRender[meshes].matrix, modelsToRender[meshes].alpha);
+                modelsToRender[modelIndex].model.Render(modelsToRender[modelIndex].matrix, modelsToRender[modelIndex].alpha);
             }
             // Do Transparentcies here
             EnableAlphaBlending();
@@ -1492,29 +1492,29 @@ namespace BlockBUSTER
             DisableAlphaBlending();
 
             ShaderEffect.shadowMapping.ShowShadows();
-            for (meshes = 0; meshes < numOfModelsToRender; meshes++)
+            for (modelIndex = 0; modelIndex < numOfModelsToRender; modelIndex++)
             {
-                if (modelsToRender[meshes].isPaddle)
+                if (modelsToRender[modelIndex].isPaddle)
                     continue;
-                modelsToRender[meshes].model.Render(modelsToRender[meshes].matrix);
+                modelsToRender[modelIndex].model.Render(modelsToRender[modelIndex].matrix);
             }
             MeshRenderManager.Render();
 
             if (GameNetStatus != NetStatus.None && GameNetStatus != NetStatus.InGame)
             {
                 TextureFont.WriteText(
-                    XToRes800(widthcenter1),
-                    YToRes600(height800 + 20),
+                    XToRes800(titleX),
+                    YToRes600(topLineY + 20),
                     "Block BUSTER",
                     MenuManager.MenuItemColor,
-                    aspectratio1 * 1.5f);
+                    textScale * 1.5f);
 
                 TextureFont.WriteText(
-                    XToRes800(widthcenter1),
-                    YToRes600(height800 + 70),
+                    XToRes800(titleX),
+                    YToRes600(topLineY + 70),
                     NetType.ToString(),
                     MenuManager.MenuItemColor,
-                    aspectratio1);
+                    textScale);
 
                 if (GameNetStatus == NetStatus.WaitingForFindNetGame || GameNetStatus == NetStatus.FailedJoinNetGame)
                 {
@@ -1532,32 +1532,32 @@ namespace BlockBUSTER
                 if (!MenuManager.ShowMenu || MenuManager.RunningDemo == true)
                     {
                 TextureFont.WriteText(
-                        XToRes800(widthcenter1),
-                        YToRes600(tfleft1),
+                        XToRes800(titleX),
+                        YToRes600(scoreLineY),
                         "Block BUSTER",
                         Color.White,
-                        aspectratio1);
+                        textScale);
 
                     // display scores; a network game keeps the gamertags set when it started
                     if (GameNetStatus == NetStatus.None)
                         Player1 = GetPlayer(1);
 
                     TextureFont.WriteText(
-                            XToRes800(energybarx1),
-                            YToRes600(tfleft1),
+                            XToRes800(energyBarX),
+                            YToRes600(scoreLineY),
                             Player1 + " Score: " + GetScore(1),
                             Color.White,
-                            aspectratio1);
+                            textScale);
 
                     if (GameNetStatus == NetStatus.InGame)
                     {
                         TextureFont.WriteText(
-                            XToRes800(energybarx1),
-                            YToRes600(tfleft1 + 30),
+                            XToRes800(energyBarX),
+                            YToRes600(scoreLineY + 30),
                             Player2 + " Score: " + GetScore(2) +
                             "     Pot = " + Pot,
                             Color.White,
-                            aspectratio1);
+                            textScale);
                     }
 
                     string DifficultyText;
@@ -1604,12 +1604,12 @@ namespace BlockBUSTER
 
                     // display levelname
                     TextureFont.WriteText(
-                    XToRes800(xtowidth1),
-                    YToRes600(height800),
+                    XToRes800(levelNameX),
+                    YToRes600(topLineY),
                         ActiveLevel.CurrentLevel.LevelName + 
                         DifficultyText,
                     Color.White,
-                    aspectratio1 * 1.25f);
+                    textScale * 1.25f);
 
                 }
 
@@ -1617,10 +1617,10 @@ namespace BlockBUSTER
                 {
                     TextureFont.WriteText(
                         XToRes800(300), YToRes600(300), "Controller input lost!",
-                        Color.White, aspectratio1);
+                        Color.White, textScale);
                     TextureFont.WriteText(
                         XToRes800(200), YToRes600(330), "please select a controller by pressing the START key",
-                        Color.White, aspectratio1);
+                        Color.White, textScale);
                 }
 
 
@@ -1697,15 +1697,15 @@ namespace BlockBUSTER
                     MenuManager.ShowMenu == false) || MenuManager.RunningDemo == true)
                 {
                     tEnergyBarFrame.RenderOnScreen(energyBasePos);
-                    // aspect2 is the empty part of the bar, so the bar shrinks from the top.
+                    // emptyBarHeight is the empty part of the bar, so the bar shrinks from the top.
                     // Example: height 208 with shield 30 of 120 leaves 208 - 52 = 156 empty, and
                     // the filled rectangle is 52 high, starting 156 below the top. initialstrength
                     // must be above zero.
-                    float aspect2 = (float)energyBarPos.Height - energyBarPos.Height * ((float)Program.myGame.ActiveLevel.CurrentLevel.shieldstrength /
-                        (float)Program.myGame.ActiveLevel.CurrentLevel.initialstrength);
-                    Rectangle sourcerect = new Rectangle(energyBarPos.X, (int)(energyBarPos.Y + aspect2), energyBarPos.Width,
-                        (int)(energyBarPos.Height-aspect2));
-                    tEnergyBar.RenderOnScreen(sourcerect);
+                    float emptyBarHeight = (float)energyBarPos.Height - energyBarPos.Height * (Program.myGame.ActiveLevel.CurrentLevel.shieldstrength /
+                        Program.myGame.ActiveLevel.CurrentLevel.initialstrength);
+                    Rectangle filledBarRect = new Rectangle(energyBarPos.X, (int)(energyBarPos.Y + emptyBarHeight), energyBarPos.Width,
+                        (int)(energyBarPos.Height-emptyBarHeight));
+                    tEnergyBar.RenderOnScreen(filledBarRect);
                 }
             }
 
@@ -1763,21 +1763,21 @@ namespace BlockBUSTER
 
         void DrawNetGameLobby()
         {
-            float aspectratio2;
+            float textScale;
 
             // The scale has two tiers: below 1.4:1 uses Width / 1024, anything wider uses Width /
             // 1300.
             if (aspectRatio < 1.4f)
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1024f;
+                textScale = BlockBUSTERGame.Width / 1024f;
             }
             else if (aspectRatio < 1.7f)
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1300f;
+                textScale = BlockBUSTERGame.Width / 1300f;
             }
             else
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1300f;
+                textScale = BlockBUSTERGame.Width / 1300f;
             }
 
             // Row 0 is treated as the host and row 1 as the joiner. Each side sees the "Press X"
@@ -1788,7 +1788,7 @@ namespace BlockBUSTER
                 TextureFont.WriteText(XToRes800( 160), YToRes600(290),
                     netsession.AllGamers[0].Gamertag + "        " +
                     (netsession.AllGamers[0].IsReady ? "Ready" : (netsession.IsHost ? "Press X to Mark as Ready" : "Not Ready")),
-                    MenuManager.MenuItemColor, aspectratio2);
+                    MenuManager.MenuItemColor, textScale);
 
                 if (netsession.AllGamers.Count == 2)
                 {
@@ -1796,57 +1796,57 @@ namespace BlockBUSTER
                     TextureFont.WriteText(XToRes800(160), YToRes600(320),
                         netsession.AllGamers[1].Gamertag + "        " +
                         (netsession.AllGamers[1].IsReady ? "Ready" : (!(netsession.IsHost) ? "Press X to Mark as Ready" : "Not Ready")),
-                        MenuManager.MenuItemColor, aspectratio2);
+                        MenuManager.MenuItemColor, textScale);
                 }
 
                 if (netsession.AllGamers.Count < 2)
                 {
                     TextureFont.WriteText(XToRes800( 160), YToRes600(350),
                       "Waiting for player to join...",
-                      MenuManager.MenuItemColor, aspectratio2);
+                      MenuManager.MenuItemColor, textScale);
                 }
                 else if (!(netsession.IsEveryoneReady))
                 {
                     TextureFont.WriteText(XToRes800( 160), YToRes600(350),
                       "Waiting for all players to mark as ready...",
-                      MenuManager.MenuItemColor, aspectratio2);
+                      MenuManager.MenuItemColor, textScale);
                 }
                 else if (!(netsession.IsHost))
                 {
                     TextureFont.WriteText(XToRes800( 160), YToRes600(350),
                       "Waiting for host to start the game...",
-                      MenuManager.MenuItemColor, aspectratio2);
+                      MenuManager.MenuItemColor, textScale);
                 }
                 else
                 {
                     TextureFont.WriteText(XToRes800( 160), YToRes600(350),
                         "Press A to Start Game",
-                      MenuManager.MenuItemColor, aspectratio2);
+                      MenuManager.MenuItemColor, textScale);
                 }
             }
             else if (netsession.SessionState == NetworkSessionState.Playing)
             {
                 TextureFont.WriteText(XToRes800(160), YToRes600(350),
-                       "Game starting...", MenuManager.MenuItemColor, aspectratio2);
+                       "Game starting...", MenuManager.MenuItemColor, textScale);
             }
         }
 
         void DrawFindResults()
         {
-            float aspectratio2;
+            float textScale;
             Color itemcolor = MenuManager.MenuItemColor;
 
             if (aspectRatio < 1.4f)
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1024f;
+                textScale = BlockBUSTERGame.Width / 1024f;
             }
             else if (aspectRatio < 1.7f)
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1300f;
+                textScale = BlockBUSTERGame.Width / 1300f;
             }
             else
             {
-                aspectratio2 = BlockBUSTERGame.Width / 1300f;
+                textScale = BlockBUSTERGame.Width / 1300f;
             }
             
             // Tell the local user which gamers are in the session.
@@ -1856,7 +1856,7 @@ namespace BlockBUSTER
                     "Host " + (FindNetCurrSel + 1) + " of " + availablesessions.Count,
                     MenuManager.MenuItemColor, .5f);
 
-                int currentcol = 0;
+                int rowOffset = 0;
                 for (int iline = 0; iline < maxlinesperpage; iline++)
                 {
                     // Sessions are listed maxlinesperpage (2) to a page, so page 1 shows sessions
@@ -1886,46 +1886,46 @@ namespace BlockBUSTER
                             itemcolor = MenuManager.MenuItemColor;
                         }
 
-                        TextureFont.WriteText(XToRes800( 60), YToRes600(190 + currentcol*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 60), YToRes600(190 + rowOffset*FindNetLineSpacing),
                             hostgamertag + ": ",
-                            itemcolor, aspectratio2);
+                            itemcolor, textScale);
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+1)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+1)*FindNetLineSpacing),
                             currentgamercount + " players already in this session.",
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+2)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+2)*FindNetLineSpacing),
                             openprivateslots + " open private player slots available.",
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
                         
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+3)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+3)*FindNetLineSpacing),
                             "Average round trip time = " + netqos.AverageRoundtripTime.Milliseconds + " ms.",
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+4)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+4)*FindNetLineSpacing),
                             "Minimum round trip time = " + netqos.MinimumRoundtripTime.Milliseconds + " ms.",
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+5)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+5)*FindNetLineSpacing),
                             "Minimum round trip time = " + netqos.MinimumRoundtripTime.Milliseconds + " ms.",
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
                         // Integer division by 1024 reports whole kilobytes, rounded down.
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+6)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+6)*FindNetLineSpacing),
                             "Downstream kilobytes per second = " + (netqos.BytesPerSecondDownstream / 1024),
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
-                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (currentcol+7)*FindNetLineSpacing),
+                        TextureFont.WriteText(XToRes800( 100), YToRes600(190 + (rowOffset+7)*FindNetLineSpacing),
                             "Upstream kilobytes per second = " + (netqos.BytesPerSecondUpstream / 1024),
-                            MenuManager.MenuItemColor, aspectratio2);
+                            MenuManager.MenuItemColor, textScale);
 
                     }
                     else
                     {
                         TextureFont.WriteText(XToRes800( 160), YToRes600(290),
                             "No Quality of Service Available",
-                          MenuManager.MenuItemColor, aspectratio2);
+                          MenuManager.MenuItemColor, textScale);
                     }
 
                     if (GameNetStatus == NetStatus.FailedJoinNetGame)
@@ -1942,7 +1942,7 @@ namespace BlockBUSTER
                     }
                     // Each session takes nine rows of FindNetLineSpacing (20) in 600-high units,
                     // so the second entry starts at 190 + 9 * 20 = 370.
-                    currentcol += 9;
+                    rowOffset += 9;
                 }
                 
             }
@@ -1950,17 +1950,15 @@ namespace BlockBUSTER
             {
                 TextureFont.WriteText(XToRes800(160), YToRes600(290),
                             "No Games Found",
-                          MenuManager.MenuItemColor, aspectratio2);
+                          MenuManager.MenuItemColor, textScale);
             }
         }
 
         public XMLLevel.Level LoadLevel(string levelname)
         {
-            XMLLevel.Level loadedlevel;
             // ContentManager caches by asset name, so loading the same level again returns the
             // same object.
-            loadedlevel = Content.Load<XMLLevel.Level>(Directories.LevelsDirectory + levelname);
-            return loadedlevel;
+            return Content.Load<XMLLevel.Level>(Directories.LevelsDirectory + levelname);
         }
 
         private void ShowIntro(GameTime gameTime)
@@ -2095,7 +2093,7 @@ namespace BlockBUSTER
         {
             StorageContainer storageContainer = null;
             FileStream highscorestream = null;
-            // Step 3: Determine if scores need saving
+            // Determine if scores need saving
             if (highscoressaved == eScoresSaved.Saved)
             {
                 highscoressaved = eScoresSaved.NotSaved;
@@ -2190,7 +2188,7 @@ namespace BlockBUSTER
                 return topscores;
             }
 
-            // Step 1: Allow User to choose the storage device to save the file
+            // Allow User to choose the storage device to save the file
             if (!Guide.IsVisible && highscoresloaded == eXMLFileLoaded.NotLoaded && StorageDeviceStatus == eXMLStorageDevices.notchosen)
             {
                 try
@@ -2248,8 +2246,7 @@ namespace BlockBUSTER
                                 topscores.scores.Add(leaderboardscore);
                                 leaderboardscore = new ScoresLoadMaster();
                             }
-                            XmlSerializer lzer1 = new XmlSerializer(typeof(HighScores));
-                            lzer1.Serialize(highscorestream, topscores);
+                            new XmlSerializer(typeof(HighScores)).Serialize(highscorestream, topscores);
                             highscorestream.Close();
                         }
 
@@ -2278,8 +2275,7 @@ namespace BlockBUSTER
                                 topscores.scores.Add(leaderboardscore);
                                 leaderboardscore = new ScoresLoadMaster();
                             }
-                            XmlSerializer lzer2 = new XmlSerializer(typeof(HighScores));
-                            lzer2.Serialize(highscorestream, topscores);
+                            new XmlSerializer(typeof(HighScores)).Serialize(highscorestream, topscores);
                             highscorestream.Close();
                         }
                         highscorestream.Close();
